@@ -1,0 +1,6 @@
+using UnityEngine;
+using ICSharpCode.SharpZipLib.Zip;
+
+public class CameraController_Storage
+{
+}

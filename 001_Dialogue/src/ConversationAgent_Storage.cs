@@ -1,0 +1,7 @@
+using UnityEngine;
+//! @cond INTERNAL
+public class ConversationAgent_Storage
+{
+
+}
+//! @endcond

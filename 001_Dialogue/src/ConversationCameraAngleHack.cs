@@ -1,0 +1,7 @@
+/*
+ * Declares a MonoBehaviour component type that adds no fields or behaviour.
+ */
+using UnityEngine;
+
+public class ConversationCameraAngleHack : MonoBehaviour {
+}

@@ -1,0 +1,4 @@
+public class DatabaseStorageEngine_Operations
+{
+
+}

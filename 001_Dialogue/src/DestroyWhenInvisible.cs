@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DestroyWhenInvisible : MonoBehaviour {
+	void OnBecameInvisible () {
+		Destroy(gameObject);
+	}
+}

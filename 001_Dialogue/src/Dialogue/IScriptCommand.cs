@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Dialogue
+{
+    public interface IScriptCommand
+    {
+        bool Run( Conversation state );
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+// Initial loading sequence
+public class Initialize : MonoBehaviour
+{
+    void Start()
+    {
+        LevelLoader.get.Load(1);
+    }
+}

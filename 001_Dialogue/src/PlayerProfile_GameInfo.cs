@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerProfile_GameInfo {
+	public PlayerProfile_GameInfo() {
+	}
+}
