@@ -240,7 +240,7 @@ public partial class Agent : Timeline, IStorable
             // Add generic Puppet script
             (this.puppet.gameObject.AddComponent(typeof(Puppet)) as Puppet).agent = this;
 
-            if (ObstacleController.get != null && template.obstacleShape != ObstacleShape.None)
+            if (ObstacleController.get != null && template.obstacleShape != Obstacle.Shape.NONE)
             {
                 ObstacleController.get.AddObstacle(this, puppet.gameObject, this.template.obstacleShape);
             }
@@ -532,7 +532,7 @@ public partial class Agent : Timeline, IStorable
         Debug.Log(s);
     }
 
-    protected List<AgentAction> actionQueue;
+    protected List<AgentAction> actionQueue = new List<AgentAction>();
     private AnimationInfo animationInfo;
     private AnimationController cachedAnimationController;
 
@@ -732,6 +732,44 @@ public partial class Agent : Timeline, IStorable
             Storage.directory = temp;
 
             return storage;
+        }
+        set
+        {
+            ClearQueue();
+
+            this.name = (string)value["name"];
+            this.tag = (string)value["tag"];
+            this.gameObject.layer = (int)value["layer"];
+            this.scene = (Scene)value["scene"];
+
+            this.visibleProps = new List<string>();
+            int count = (int)value["visibleProps.Count"];
+            for (int i = 0; i < count; i++)
+            {
+                this.visibleProps.Add((string)value["visibleProps[" + i + "]"]);
+            }
+
+            this._position = (Vector3)value["_position"];
+            this.positionChanged = (bool)value["positionChanged"];
+            this._rotation = (Quaternion)value["_rotation"];
+            this.rotationChanged = (bool)value["rotationChanged"];
+
+            this.animationInfo = new AnimationInfo((string)value["animationInfo.animationName"], (bool)value["animationInfo.loop"],
+                (float)value["animationInfo.runningTime"], (string)value["animationInfo.container"], (float)value["animationInfo.switchTime"]);
+
+            // Set after the values above, as it respawns an existing puppet with them
+            this.templateID = (TemplateID)value["templateID"];
+
+            count = (int)value["actionQueue.Count"];
+            string temp = Storage.directory;
+            for (int i = 0; i < count; i++)
+            {
+                Storage.directory = temp + "actionQueue/" + i;
+                AgentAction action = Activator.CreateInstance(Type.GetType((string)value["actionQueue[" + i + "].type"])) as AgentAction;
+                Storage.Load(action);
+                this.actionQueue.Add(action);
+            }
+            Storage.directory = temp;
         }
     }
 

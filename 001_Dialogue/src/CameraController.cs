@@ -46,7 +46,7 @@ public class CameraController : MonoBehaviour, IStorable
     //camera behaviours
     protected CameraBehaviour primaryBehaviour;
     protected CameraBehaviour secondaryBehaviour;
-    private List<CameraEffect> effects;
+    private List<CameraEffect> effects = new List<CameraEffect>();
 
     private Vector3 positionBeforeEffects;
     private Quaternion rotationBeforeEffects;

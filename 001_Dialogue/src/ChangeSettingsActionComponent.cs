@@ -25,7 +25,7 @@ public class ChangeSettingsActionComponent : AgentActionComponent
 		{
 			var text = "";
 
-			if(canMove != SettingsValue.NONE)
+			if(canMove != SettingsValue.UNCHANGED)
 			{
 				text += (text == "" ? "" : ", ") + "canMove = " + canMove.ToString();
 			}

@@ -295,7 +295,7 @@ public class ConversationAgent : Agent
 		base.DrawPreview (position, rotation, forcePosition, forceRotation);
 		position.y = HeightFinder.get.GetMesh(this.scene).GetNodeFromPosition(position).GetHeight(position);
 
-		if (scene != SceneID.Null && drawConversationPreview) {
+		if (scene != Scene.None && drawConversationPreview) {
 
 			Matrix4x4 localMatrix = Matrix4x4.TRS (position, Quaternion.AngleAxis (rotation * Mathf.Rad2Deg, Vector3.up), scale);
 			Vector3 talkPos = localMatrix.MultiplyPoint3x4(talkPosition);
@@ -433,7 +433,7 @@ public class ConversationAgent : Agent
 								foreach (Topic topic in GetAvailableTopics()) {
 									// main topic
 									int pendingLayer = GetLayer (topic.id);
-									Layer currentLayer = topic.layers [pendingLayer];
+									Dialogue.Layer currentLayer = topic.layers [pendingLayer];
 									GUIContent content = new GUIContent (topic.icon, currentLayer.GetTooltip (conversation));
 									Vector2 size = iconButton.CalcSize (content);
 									size = new Vector2 (size.x < buttonHeight ? buttonHeight : size.x, buttonHeight);
@@ -497,7 +497,7 @@ public class ConversationAgent : Agent
 		return _usedTopics;
 	}
 
-	protected void TopicPressed(Topic topic, Layer layer)
+	protected void TopicPressed(Topic topic, Dialogue.Layer layer)
 	{
 		currentText = layer.text;
 		textScroll = Vector2.zero;
@@ -512,7 +512,7 @@ public class ConversationAgent : Agent
 		}
 	}
 
-	protected virtual void DoTopicPressed(Topic topic, Layer layer)
+	protected virtual void DoTopicPressed(Topic topic, Dialogue.Layer layer)
 	{
 	}
 

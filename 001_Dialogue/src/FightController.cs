@@ -447,7 +447,7 @@ public class FightController : MiniGame
     {
         if(Application.isEditor && this.playing)
         {
-            if(InfoController.get.gameMode == InfoController.GameMode.SINGLEPLAYER_ONE_FIGHT)
+            if(InfoController.get.gameMode == InfoController.GameMode.ONE_PLAYER_LEAGUE)
             {
                 Rect winButtonRect = new Rect(0, CameraController.get.screenHeight - 20f, 50, 20f);
                 if(GUI.Button(winButtonRect, "Win"))

@@ -255,7 +255,7 @@ public class GlatorianFightAI : MonoBehaviour
 	
 	void DecidePassiveNoBlockDefense()
 	{
-		if(InfoController.get.fightDifficulty < FightDifficulty.NORMAL)
+		if(InfoController.get.fightDifficulty < InfoController.Difficulty.NORMAL)
 			DecidePassiveDefense();
 		else if(!me.isParrying && !me.isDodging && state != AIState.WANDER_BACKWARD)
 		{

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Helper class for debugging and bug tracking

@@ -209,6 +209,6 @@ public class MainMenu : MonoBehaviour {
 		
 		Debug.Log(InfoController.get.gameMode+" ai: "+InfoController.get.player2IsAI+" diff: "+InfoController.get.fightDifficulty);
 		
-		LevelLoader.get.Load(Scene.JalvilioShowroomTwoPlayers);
+		LevelLoader.get.Load(Scene.VulcShowroomTwoPlayers);
 	}
 }

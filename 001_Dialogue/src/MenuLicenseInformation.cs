@@ -9,6 +9,9 @@ public class LicenseInformation : MonoBehaviour, IStorable
 {
 	#region variables
 	
+	// Special features are licence flags, by their number for GetFlag
+	public enum SpecialFeatures { HIDE_DEVELOP_WARNING = 2, NO_ONLINEMODE = 3 }
+	
 	public bool defaultFlag1 = false;
 	public bool defaultFlag2 = false;
 	public bool defaultFlag3 = false;

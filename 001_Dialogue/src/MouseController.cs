@@ -9,7 +9,7 @@ public partial class MouseController : MonoBehaviour
 	
 	private readonly TimeSpan doubleClickSpeed = new TimeSpan(0, 0, 0, 0, 300);
 	
-	InputMode inputMode = InputMode.ALL_INPUT;
+	InputMode inputMode = InputMode.CAN_MOVE;
 	
 	struct MouseClick
 	{

@@ -49,7 +49,7 @@ public class Player : Agent {
 	}
 	
 	private void Init () {
-		if (templateID == TemplateID.NONE) {
+		if (templateID == TemplateID.None) {
 			templateID = TemplateID.Skrall;
 		}
 	}
@@ -117,7 +117,7 @@ public class Player : Agent {
 	
 	public void MoveTo (Vector3 point, bool fast) {
 		ClearQueue();
-		AddAction(new MoveAction(point, (fast) ? MovementType.RUN : MovementType.WALK));
+		AddAction(new MoveAction(point, (fast) ? MovementType.FAST : MovementType.NORMAL));
 	}
 	
 	public void TalkTo (String agentName, bool run) {

@@ -11,7 +11,7 @@ public class SelectLanguage : MonoBehaviour {
 	private Vector2 languageScroll = Vector2.zero;
 	
 	void Start() {
-		if(LicenseInformation.get.GetFlag(LicenseInformation.SpecialFeatures.HIDE_DEVELOP_WARNING) && LocalizationController.currentLanguage == "German") {
+		if(LicenseInformation.get.GetFlag((int)LicenseInformation.SpecialFeatures.HIDE_DEVELOP_WARNING) && LocalizationController.currentLanguage == "German") {
 			LevelLoader.get.Load(Application.loadedLevel + 1);
 		}
 	}

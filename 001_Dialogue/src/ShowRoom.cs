@@ -875,7 +875,7 @@ public class ShowRoom : MonoBehaviour
 
                 InfoController.get.player1 = player;
                 InfoController.get.player2 = player.GetOpponent(InfoController.get.leaguesVulcanus, player.fightOpponent);
-                LevelLoader.get.Load(!InfoController.get.fightTutorialShown ? Scene.FightTutorial : Scene.WindCave);
+                LevelLoader.get.Load(!InfoController.get.fightTutorialShown ? Scene.FightTutorial : Scene.Caves);
                 InfoController.get.fightTutorialShown = true;
             }
             if (Application.isEditor) {

@@ -17,7 +17,7 @@ public class StartConversationAction : AgentAction, IStorable {
 		base.Execute(agent);
 		
 		ConversationAgent cAgent = null;
-		Object[] agents = FindObjectsOfType(typeof(ConversationAgent));
+		Object[] agents = Object.FindObjectsOfType(typeof(ConversationAgent));
 		for (int i = 0, count = agents.Length; i < count; i ++) {
 			ConversationAgent tempAgent = (ConversationAgent)agents[i];
 			if (tempAgent.gameObject.name == agentName) {
@@ -37,7 +37,7 @@ public class StartConversationAction : AgentAction, IStorable {
 						isDone = true;	
 					}
 				} else {
-					agent.AddAction(new MoveAction(target, run ? MovementType.RUN : MovementType.WALK), true);
+					agent.AddAction(new MoveAction(target, run ? MovementType.FAST : MovementType.NORMAL), true);
 				}
 			} else {
 				isDone = true;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-public enum StorageLocation { AUTO_DETECT, FILE, DATABASE, LEGO }
 
 public class Storage : MonoBehaviour
 {
@@ -89,7 +88,7 @@ public class Storage : MonoBehaviour
 	/// <summary>
 	/// Executes a storage operation.
 	/// </summary>
-	public static void Execute(StorageOperation.Operation o, StorageEngine.ExecuteCallback callback)
+	public static void Execute(StorageOperation.Operation o, StorageEngine.ExecuteCallback callback = null)
 	{
 		if (o != null)
 		{

@@ -31,7 +31,7 @@ public class TemplateController : MonoBehaviour {
 		AgentTemplate agentTemplate;
 		foreach (AgentTemplate component in GetComponentsInChildren(typeof(AgentTemplate), true)) {
 			agentTemplate = (AgentTemplate) component;
-			if (agentTemplate.templateID != TemplateID.NONE) {
+			if (agentTemplate.templateID != TemplateID.None) {
 				if (templates.ContainsKey(agentTemplate.templateID)) {
 					Debug.LogWarning(agentTemplate.templateID + " exists more than once in TemplateController!", this);
 				} else {
@@ -52,7 +52,7 @@ public class TemplateController : MonoBehaviour {
 	}
 	
 	public AgentTemplate GetTemplate(TemplateID id) {
-		if (id == TemplateID.NONE) {
+		if (id == TemplateID.None) {
 			return defaultTemplate;
 		}
 		if (templates.ContainsKey(id) && templates[id] != null) {

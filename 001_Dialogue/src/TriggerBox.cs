@@ -7,7 +7,7 @@ public class TriggerBox : MonoBehaviour
 	public AREA_TRIGGER_TYPE triggerType = AREA_TRIGGER_TYPE.ENTER;
 	public AREA_TRIGGER_CONDITION condition = AREA_TRIGGER_CONDITION.NONE;
 	public float value = 0.0f;
-	public MouseCursor cursor = null;
+	public MouseCursor cursor = MouseCursor.NONE;
 	public string state = "";
 	public string variable = "";
 	public bool oneShot = true;

@@ -58,6 +58,31 @@ public static class Utilities
         return true;
     }
 
+    /// <summary>
+    /// Picks one of the objects at random, each with a chance in proportion to its probability. Returns the default (null) when nothing could be picked.
+    /// </summary>
+    public static T GetRandomObject<T>(T[] objects) where T : IProbabilityObject
+    {
+        float totalProbability = 0;
+        foreach (T o in objects)
+        {
+            totalProbability += o.GetProbability();
+        }
+
+        float pick = UnityEngine.Random.value * totalProbability;
+        float probability = 0;
+        foreach (T o in objects)
+        {
+            probability += o.GetProbability();
+            if (pick < probability)
+            {
+                return o;
+            }
+        }
+
+        return default(T);
+    }
+
     public static T FindComponentByName<T>(string name) where T : Component
 	{
 		foreach(GameObject go in GameObject.FindObjectsOfType(typeof(GameObject))) 

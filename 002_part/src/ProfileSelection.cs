@@ -122,7 +122,7 @@ public class ProfileSelection : MonoBehaviour
     {
         if (mainPlace == MainPlace.ONLINE_LOGIN || mainPlace == MainPlace.LOCAL_LOGIN)
         {
-            AudioController.get.Play(SoundEffect.MENU_CLICK);
+            AudioController.get.Play(SoundEffect.CLICK_BUTTON);
             sidePlace = SidePlace.SHOW;
         }
     }
@@ -190,7 +190,7 @@ public class ProfileSelection : MonoBehaviour
 
         // The Online button is hidden only when the NO_ONLINEMODE flag is set and the language is
         // German; either condition alone keeps it shown.
-        if (!LicenseInformation.get.GetFlag(LicenseFlag.NO_ONLINEMODE) || LocalizationController.currentLanguage != "German")
+        if (!LicenseInformation.get.GetFlag((int)LicenseInformation.SpecialFeatures.NO_ONLINEMODE) || LocalizationController.currentLanguage != "German")
         {
             {
                 if (GUIUtilities.Button(Local.STR["Online"], menuPlace == MenuPlace.ONLINE ? selectedStyle : normalStyle, GUILayout.Width(buttonWidth)))
@@ -201,7 +201,7 @@ public class ProfileSelection : MonoBehaviour
                     errorMessage = "";
                     // Set before any storage call so the login and savegame operations that follow
                     // go to online storage.
-                    Storage.location = StorageLocation.ONLINE;
+                    Storage.location = StorageLocation.DATABASE;
                 }
             }
         }
@@ -217,7 +217,7 @@ public class ProfileSelection : MonoBehaviour
                 mainPlace = MainPlace.NONE;
                 sidePlace = SidePlace.NONE;
                 errorMessage = "";
-                Storage.location = StorageLocation.LOCAL;
+                Storage.location = StorageLocation.FILE;
                 Storage.Execute(new StorageOperation.GetProfileNames(), OnGetProfileNamesExecuted);
             }
         }
@@ -342,7 +342,7 @@ public class ProfileSelection : MonoBehaviour
             // empty name shows ProfileNameRequired and the password is not checked.
             if (ErrorCheck(Local.STR["ProfileNameRequired"], loginName == "") && ErrorCheck(Local.STR["PasswordPlease"], loginPassword == ""))
             {
-                AudioController.get.Play(SoundEffect.MENU_SELECT);
+                AudioController.get.Play(SoundEffect.PIN_SELECT);
                 mainPlace = MainPlace.NONE;
                 menuPlace = MenuPlace.NONE;
                 sidePlace = SidePlace.NONE;
@@ -604,7 +604,7 @@ public class ProfileSelection : MonoBehaviour
                 && ErrorCheck(Local.STR["PasswordMismatch"], profilePassword != profilePasswordAgain)
                 && ErrorCheck(Local.STR["PasswordRequired"], profilePassword == ""))
             {
-                AudioController.get.Play(SoundEffect.MENU_SELECT);
+                AudioController.get.Play(SoundEffect.PIN_SELECT);
                 errorMessage = "";
                 mainPlace = MainPlace.NONE;
                 // Hides the form while storage checks uniqueness; any failure further on shows it
@@ -911,7 +911,7 @@ public class ProfileSelection : MonoBehaviour
             if (ErrorCheck(Local.STR["ProfileNameRequired"], profileName == "" || profileName == Local.STR["DefaultProfileName"])
                 && ErrorCheck(Local.STR["ProfileExists"], PlayerProfileController.get.ProfileExists(profileName)))
             {
-                AudioController.get.Play(SoundEffect.MENU_SELECT);
+                AudioController.get.Play(SoundEffect.PIN_SELECT);
                 errorMessage = "";
                 mainPlace = MainPlace.NONE;
                 Storage.Execute(new StorageOperation.ProfileIsUnique(profileName), OnLocalProfileIsUniqueExecuted);
@@ -924,7 +924,7 @@ public class ProfileSelection : MonoBehaviour
         {
             if (GUIUtilities.Button(Local.STR["Cancel"]) || GUIUtilities.HotkeyRaw("escape"))
             {
-                AudioController.get.Play(SoundEffect.MENU_SELECT);
+                AudioController.get.Play(SoundEffect.PIN_SELECT);
                 mainPlace = MainPlace.LOCAL_LOGIN;
                 sidePlace = SidePlace.SHOW;
                 menuPlace = MenuPlace.LOCAL;
@@ -982,7 +982,7 @@ public class ProfileSelection : MonoBehaviour
     {
         if (error)
         {
-            AudioController.get.Play(SoundEffect.MENU_CLICK);
+            AudioController.get.Play(SoundEffect.CLICK_BUTTON);
             errorMessage = message;
         }
 

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Plays levels on the engine stand-in the way stubs/Player does, without real-time pacing.</summary>
+static class GameHost
+{
+	public static readonly List<string> Output = new List<string>();
+
+	static GameHost()
+	{
+		Engine.Levels = File.ReadAllLines(Path.Combine(Resources.Root, "Levels.txt")).Where(l => l.Trim() != "").ToList();
+		Engine.LevelLoader = (index, name) =>
+		{
+			Output.Add("== Level " + name + " ==");
+			string file = Path.Combine(Resources.Root, "Levels", name + ".json");
+			if (File.Exists(file)) PrefabData.BuildLevel(file);
+		};
+		GUI.ScreenChanged = lines => Output.AddRange(lines);
+		Debug.Output = line => Output.Add(line);
+	}
+
+	public static void Start(string level)
+	{
+		Engine.Reset();
+		Output.Clear();
+		Engine.LoadLevelNow(Engine.Levels.IndexOf(level));
+	}
+
+	public static void Run(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 0.02f) Engine.Frame(0.02f);
+	}
+
+	public static bool Click(string text)
+	{
+		bool found = GUI.Click(text);
+		Run(0.2f);
+		return found;
+	}
+}
