@@ -37,6 +37,7 @@ public class LicensePrompt : MonoBehaviour
 	#region engine methods
 	
     void Start() {
+		windowTitles = new string[] { "", Local.STR[ "LicenseKey" ], Local.STR[ "Error" ] };
 		// Android, iPhone and Flasher platforms don't need validation
 		if ( Application.platform == RuntimePlatform.OSXEditor ||
 		     Application.platform == RuntimePlatform.OSXPlayer ||
@@ -195,7 +196,7 @@ public class LicensePrompt : MonoBehaviour
 				license = (string) Registry.GetValue( 
 					"HKEY_LOCAL_MACHINE\\SOFTWARE\\Example Studio\\Global Conflicts - Latin America",
 					"GCLatinLicence",
-					"" );
+					"" ) ?? "";
 		}
 		return license;
 	}

@@ -89,8 +89,9 @@ public partial class LocalizationController : MonoBehaviour
                 instance.LoadLocalizedResources();
                 if (Array.IndexOf(instance.languages, systemLanguage) != -1)
                     instance._currentLanguage = systemLanguage;
+                string storedLanguage = PlayerPrefs.GetString("CurrentLanguage", currentLanguage);
                 instance.ChangeLanguage(defaultLanguage);
-                instance.ChangeLanguage(PlayerPrefs.GetString("CurrentLanguage", currentLanguage));
+                instance.ChangeLanguage(storedLanguage);
                 if (LicenseInformation.get.GetFlag(6))
                     instance.ChangeLanguage("English");
 			}
@@ -385,7 +386,7 @@ public partial class LocalizationController : MonoBehaviour
                     {
                         Debug.LogWarning(string.Format("{1} doesn't exist for current language ({0})",
                             currentLanguage, textAsset.name));
-                        Local.LoadStrings(textTables[defaultLanguage][textAsset.name], currentLanguage);
+                        Local.LoadStringsAdditive(textTables[defaultLanguage][textAsset.name], currentLanguage);
                     }
                 }
             }

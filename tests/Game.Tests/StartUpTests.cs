@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class StartUpTests
@@ -8,5 +10,88 @@ public class StartUpTests
 		GameHost.Start("Initialize");
 		GameHost.Run(3f);
 		Assert.Contains("== Level License ==", GameHost.Output);
+	}
+
+	[Fact]
+	public void ABadKeyShowsTheErrorWindowAndOkReturnsToThePrompt()
+	{
+		GameHost.Start("License");
+		GameHost.Run(0.2f);
+		GUI.Type(1, "ABCDE-FGHJK-LMNP");
+		GameHost.Run(0.2f);
+		Assert.True(GameHost.Click("OK"));
+		Assert.Contains("  label: " + Local.STR["LicenseInvalid"] + ".", GUI.Screen);
+		Assert.True(GameHost.Click("OK"));
+		Assert.Contains("  [field 1] ABCDE-FGHJK-LMNP", GUI.Screen);
+		Assert.DoesNotContain("== Level LanguageSelect ==", GameHost.Output);
+	}
+
+	[Fact]
+	public void KeyDecodingRefusesWrongLengthsAndChecksums()
+	{
+		LicenseInformation.get.SetKey("ABCDE");
+		Assert.Equal(ProcessState.ERROR, KeyValidator.DecodeKey(LicenseInformation.get).state);
+		LicenseInformation.get.SetKey("ABCDEFGHJKLMNP");
+		Assert.Equal(ProcessState.ERROR, KeyValidator.DecodeKey(LicenseInformation.get).state);
+	}
+
+	[Fact]
+	public void ValidationRefusesAWrongProductAndAnExpiredLicence()
+	{
+		LicenseInformation license = LicenseInformation.get;
+		license.SetProduct("999");
+		license.SetExpiration("311299");
+		Assert.Equal(Local.STR["LicenseInvalid"], KeyValidator.Validate(license).description);
+		license.SetProduct(license.correctProductID);
+		license.SetExpiration("010100");
+		Assert.Equal(Local.STR["LicenseExpired"], KeyValidator.Validate(license).description);
+	}
+
+	[Fact]
+	public void ALanguageClickSwitchesTheStringsAndIsRememberedAtTheNextStart()
+	{
+		LocalizationController.get.ChangeLanguage("English");
+		GameHost.Start("LanguageSelect");
+		GameHost.Run(0.2f);
+		GameHost.Click("");
+		GameHost.Run(3f);
+		Assert.Equal("German", LocalizationController.currentLanguage);
+		Assert.Equal("Lädt", Local.STR["Loading"]);
+		Assert.Contains("== Level Intro ==", GameHost.Output);
+		PlayerPrefs.Reload();
+		Assert.Equal("German", PlayerPrefs.GetString("CurrentLanguage"));
+	}
+
+	[Fact]
+	public void AnUnknownLanguageIsRefusedAndAMissingKeyIsMarked()
+	{
+		LocalizationController.get.ChangeLanguage("English");
+		LocalizationController.get.ChangeLanguage("Klingon");
+		Assert.Equal("English", LocalizationController.currentLanguage);
+		Assert.Equal("_MISSING (NoSuchKey)_", Local.STR["NoSuchKey"]);
+	}
+
+	[Fact]
+	public void TheIntroRunsItsTracksAndEscapeEndsIt()
+	{
+		GameHost.Start("Intro");
+		GameHost.Run(0.5f);
+		Assert.Contains("[texture] IntroMovie", GUI.Screen);
+		Input.KeyDown("escape");
+		GameHost.Run(3f);
+		Input.KeyUp("escape");
+		Assert.Contains("== Level SplashScreen ==", GameHost.Output);
+	}
+
+	[Fact]
+	public void TheSplashScreenGoesOnAtAKey()
+	{
+		GameHost.Start("SplashScreen");
+		GameHost.Run(0.5f);
+		Assert.Contains("label: " + Local.STR["ClickToStart"], GUI.Screen);
+		Input.KeyDown("space");
+		GameHost.Run(3f);
+		Input.KeyUp("space");
+		Assert.Contains("== Level ProfileSelection ==", GameHost.Output);
 	}
 }
