@@ -40,7 +40,7 @@ public class CameraArea : MonoBehaviour {
     static float lastFrameEntered = -1;
 
     void Start(){
-        cachedCollider = this.collider;
+        cachedCollider = base.collider;
         if (this.collider) {
             this.collider.isTrigger = true;
             this.gameObject.layer = Globals.IgnoreRaycastLayer;

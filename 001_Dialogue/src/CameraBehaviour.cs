@@ -73,8 +73,8 @@ public partial class CameraBehaviour : IStorable {
 			ht["started"] = false;
 			ht["startPosition"] = Vector3.zero;
 			ht["startRotation"] = Quaternion.identity;
-			ht["startFov"] = 47;
-			ht["lerpTime"] = 0;
+			ht["startFov"] = 47f;
+			ht["lerpTime"] = 0f;
 
 			return ht;
 		}

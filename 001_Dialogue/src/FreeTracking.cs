@@ -40,7 +40,7 @@ public class FreeTracking : CameraBehaviour, IStorable {
 		get {
 			Hashtable ht = base.storageDataDefaults;
 
-			ht["fov"] = 47;
+			ht["fov"] = 47f;
 
 			return ht;
 		}

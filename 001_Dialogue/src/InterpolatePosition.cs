@@ -125,8 +125,8 @@ public class InterpolatePosition : CameraBehaviour, IStorable {
 			ht["rotation1"] = Quaternion.identity;
 			ht["rotation2"] = Quaternion.identity;
 
-			ht["fov1"] = 47;
-			ht["fov2"] = 47;
+			ht["fov1"] = 47f;
+			ht["fov2"] = 47f;
 
 			ht["offset1"] = Vector3.zero;
 			ht["offset2"] = Vector3.zero;

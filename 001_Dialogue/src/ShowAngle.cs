@@ -7,6 +7,8 @@ public class ShowAngle : CameraBehaviour, IStorable {
 	private Quaternion rotation = Quaternion.identity;
 	private float fov = 47f;
 
+	public ShowAngle () { } //default constructor
+
 	public ShowAngle (Vector3 position, Quaternion rotation, float fov) {
 		this.position = position;
 		this.rotation = rotation;
@@ -44,7 +46,7 @@ public class ShowAngle : CameraBehaviour, IStorable {
 
 			ht["position"] = Vector3.zero;
 			ht["rotation"] = Quaternion.identity;
-			ht["fov"] = 47;
+			ht["fov"] = 47f;
 
 			return ht;
 		}

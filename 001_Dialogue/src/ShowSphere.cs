@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class ShowSphere : CameraBehaviour {
 	
+	public ShowSphere () { } //default constructor
+
 	public ShowSphere (GetEncapsulatingSphere getEncapsulatingSphere) {
 		this.getEncapsulatingSphere = getEncapsulatingSphere;
 	}

@@ -319,7 +319,7 @@ namespace UnityEngine
 		}
 
 		// ---------- the frame ----------
-		/// <summary>One frame: Start, Update, coroutines, Invoke, LateUpdate, destroys, OnGUI, then a pending level load.</summary>
+		/// <summary>One frame: Start, Update, coroutines, Invoke, LateUpdate, destroys, OnPostRender on each camera by depth, OnGUI, then a pending level load.</summary>
 		public static void Frame(float realDelta)
 		{
 			Time.Advance(realDelta);
@@ -341,6 +341,8 @@ namespace UnityEngine
 			Physics.Step();
 			foreach (MonoBehaviour b in live) if (Live(b)) Send(b, "LateUpdate", null, false);
 			ProcessDestroys();
+			foreach (Camera cam in FindObjectsOfType(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).OrderBy(c => c.depth))
+				foreach (Component c in cam.gameObject.components.ToArray()) if (c is MonoBehaviour && Live((MonoBehaviour)c)) Send(c, "OnPostRender", null, false);
 			GUI.BeginFrame();
 			foreach (EventType type in Input.GuiEvents())
 			{
