@@ -65,7 +65,7 @@ public partial class Agent : Timeline, IStorable
         }
     }
     public Scene scene;
-    public Vector3 scale;
+    public Vector3 scale = Vector3.one;
     public string defaultAnimation;
     protected float rotationSpeed;
 

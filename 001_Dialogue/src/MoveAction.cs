@@ -234,7 +234,7 @@ public class MoveAction : AgentAction {
 			newData["started"] = false;
 			
 			newData["target"] = Vector3.zero;
-			newData["speedType"] = MovementType.NORMAL;
+			newData["movementType"] = MovementType.NORMAL;
 			newData["ignorePathfinding"] = false;
 			newData["customSpeed"] = 0f;
 			newData["customAnimation"] = "";

@@ -48,7 +48,7 @@ public class TimeScaleAction : AgentAction {
 		get {
 			Hashtable hash = new Hashtable();
 			hash["started"] = false;
-			hash["timeScale"] = "";
+			hash["timeScale"] = 1f;
 			return hash;
 		}
 	}

@@ -1,0 +1,146 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+public class AgentTests
+{
+	static Agent Agent(string name) { return GameObject.Find(name).GetComponent<Agent>(); }
+
+	static void StartVulcanus()
+	{
+		GameHost.Start("Vulcanus");
+		GameHost.Run(0.5f);
+	}
+
+	[Fact]
+	public void ALeverSignalRunsTheStateActionsInOrder()
+	{
+		StartVulcanus();
+		Agent ackar = Agent("Ackar");
+		GameObject.Find("Lever").SendMessage("OnMouseDown");
+		float start = Time.time, reached = -1f, teleported = -1f, notified = -1f;
+		while (Time.time < start + 14f)
+		{
+			GameHost.Run(0.1f);
+			float t = Time.time - start;
+			if (reached < 0f && ackar.puppet.position == new Vector3(4, 0, 3)) reached = t;
+			if (teleported < 0f && ackar.puppet.position == new Vector3(6, 0, 3)) teleported = t;
+			if (notified < 0f && GameHost.Output.Exists(l => l.Contains("Ackar greets you"))) notified = t;
+		}
+		// Move (3.4 s), wave (1.5 s), the guard's answer (1 s), a wait of 1 s at half speed, then teleport, two fades and the notification
+		Assert.InRange(reached, 3f, 4f);
+		Assert.InRange(teleported, reached + 3f, reached + 4f);
+		Assert.InRange(notified, teleported + 0.8f, teleported + 1.5f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(InfoController.get.IsVariableSet("AckarGreeted"));
+		Assert.False(GameObject.Find("Banner").renderer.enabled);
+		Assert.False(Utilities.FindTransformByName(ackar.puppet, "Sword").gameObject.active);
+		// The last action starts the player's state: it walks to Ackar's talk position
+		Assert.Equal(((ConversationAgent)ackar).GetTalkPosition(), Player.get.position);
+		Assert.True(GameHost.Click("OK"));
+		GameHost.Run(1f);
+		Assert.Empty(GUI.Screen);
+	}
+
+	[Fact]
+	public void AQueuedMoveReachesItsTarget()
+	{
+		StartVulcanus();
+		Player.get.MoveTo(new Vector3(3, 0, 1));
+		GameHost.Run(4f);
+		Assert.Equal(new Vector3(3, 0, 1), Player.get.position);
+		Assert.Equal(new Vector3(3, 0, 1), Player.get.puppet.position);
+	}
+
+	[Fact]
+	public void WaitForSignalWaitsForItsOwnSignal()
+	{
+		StartVulcanus();
+		Agent guard = Agent("Guard");
+		guard.AddAction(new WaitForSignalAction("Go"));
+		guard.AddAction(new TeleportAction(new Vector3(1, 0, 1)));
+		GameHost.Run(1f);
+		GameController.get.SendSignal("Other");
+		GameHost.Run(0.1f);
+		Assert.Equal(new Vector3(-3, 0, 2), guard.position);
+		GameController.get.SendSignal("Go");
+		GameHost.Run(0.1f);
+		Assert.Equal(new Vector3(1, 0, 1), guard.position);
+	}
+
+	[Fact]
+	public void AStateChangeClearsTheQueue()
+	{
+		StartVulcanus();
+		Agent ackar = Agent("Ackar");
+		GameController.get.SendSignal("s_AckarGreets");
+		GameHost.Run(1f);
+		Assert.NotEqual(Vector3.zero, ackar.position);
+		GameController.get.SendSignal("s__VulcanusLoad");
+		GameHost.Run(3f);
+		Assert.Equal(Vector3.zero, ackar.position);
+	}
+
+	[Fact]
+	public void LipSyncPlaysAMouthClipForEachLetter()
+	{
+		StartVulcanus();
+		AnimationController face = Agent("Ackar").puppet.GetComponentInChildren<AnimationController>();
+		face.Speak("mao");
+		Assert.Equal("M_P", face.GetRunningAnimation(Layer.MOUTH));
+		GameHost.Run(0.06f);
+		Assert.Equal("A", face.GetRunningAnimation(Layer.MOUTH));
+		GameHost.Run(0.06f);
+		Assert.Equal("O", face.GetRunningAnimation(Layer.MOUTH));
+		GameHost.Run(0.2f);
+		Assert.Equal("Closed", face.GetRunningAnimation(Layer.MOUTH));
+	}
+
+	[Fact]
+	public void ActionsLoadTheirStorageDefaults()
+	{
+		MoveAction move = new MoveAction(Vector3.one, MovementType.FAST);
+		move.storageData = move.storageDataDefaults;
+		Assert.Equal(MovementType.NORMAL, move.movementType);
+		TimeScaleAction timeScale = new TimeScaleAction(0.5f);
+		timeScale.storageData = timeScale.storageDataDefaults;
+		Assert.Equal(1f, timeScale.timeScale);
+	}
+
+	[Fact]
+	public void AnActionWithAMissingAnchorIsAddedAtTheEnd()
+	{
+		GameObject g = new GameObject("Timeline");
+		TimelineState state = new TimelineState("s_Test");
+		TimelineComponent init = g.AddComponent<TimelineInitComponent>(), wait = g.AddComponent<WaitActionComponent>(), other = g.AddComponent<WaitActionComponent>();
+		state.AddAction(init, null);
+		state.AddAction(wait, other);
+		Assert.Equal(new[] { init, wait }, state.actions);
+		Assert.Equal("s_Test", wait.state);
+	}
+
+	[Fact]
+	public void AnAgentAddedAtRunTimeGetsAFullSizePuppet()
+	{
+		StartVulcanus();
+		Agent agent = new GameObject("Newcomer").AddComponent<Agent>();
+		agent.scene = Scene.Vulcanus;
+		GameHost.Run(0.1f);
+		agent.visible = true;
+		Assert.Equal(Vector3.one, agent.puppet.localScale);
+	}
+
+	[Fact]
+	public void IntroTracksRunTheirActionsInOrderThenTheNextLevelLoads()
+	{
+		GameHost.Start("Intro");
+		GameHost.Run(0.5f);
+		Assert.DoesNotContain("[texture] Intro", GameHost.Output);
+		GameHost.Run(1f);
+		Assert.Contains("[texture] Intro", GameHost.Output);
+		GameHost.Run(5f);
+		Assert.DoesNotContain("== Level SplashScreen ==", GameHost.Output);
+		GameHost.Run(3f);
+		Assert.Contains("== Level SplashScreen ==", GameHost.Output);
+	}
+}
