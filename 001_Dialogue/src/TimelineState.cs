@@ -59,6 +59,7 @@ public class TimelineState {
 			}
 			
 	        Debug.LogError(String.Format("Couldn't find action ({0}) in state {1}. Inserting at end instead", action, name));
+	        
 			for (int i = 1; i < actions.Length-1; i++)
 			{
 				actions[i] = actions[i+1];
