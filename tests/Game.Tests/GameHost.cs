@@ -12,6 +12,9 @@ static class GameHost
 
 	static GameHost()
 	{
+		// each test run starts without the settings and saves of an earlier one
+		File.Delete("PlayerPrefs.txt");
+		if (Directory.Exists("Storage")) Directory.Delete("Storage", true);
 		Engine.Levels = File.ReadAllLines(Path.Combine(Resources.Root, "Levels.txt")).Where(l => l.Trim() != "").ToList();
 		Engine.LevelLoader = (index, name) =>
 		{

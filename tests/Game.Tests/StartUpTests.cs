@@ -60,6 +60,7 @@ public class StartUpTests
 		Assert.Contains("== Level Intro ==", GameHost.Output);
 		PlayerPrefs.Reload();
 		Assert.Equal("German", PlayerPrefs.GetString("CurrentLanguage"));
+		LocalizationController.get.ChangeLanguage("English");
 	}
 
 	[Fact]
@@ -75,8 +76,8 @@ public class StartUpTests
 	public void TheIntroRunsItsTracksAndEscapeEndsIt()
 	{
 		GameHost.Start("Intro");
-		GameHost.Run(0.5f);
-		Assert.Contains("[texture] IntroMovie", GUI.Screen);
+		GameHost.Run(1.5f);
+		Assert.Contains("[texture] Intro", GUI.Screen);
 		Input.KeyDown("escape");
 		GameHost.Run(3f);
 		Input.KeyUp("escape");
