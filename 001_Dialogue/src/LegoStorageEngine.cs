@@ -24,6 +24,7 @@ public class LegoStorageEngine : StorageEngine
 
 	string url = "";
 	string log = "";
+	public string configUrl = "http://config.example/public/game/config.aspx";
 	
 	public LegoStorageEngine() : base () { }
 		
@@ -53,7 +54,7 @@ public class LegoStorageEngine : StorageEngine
 				ReadConfiguration configQuery = new ReadConfiguration();
 				yield return StartCoroutine("ExecuteQuery", new object[] { configQuery, false });
 				this.url = configQuery.url;
-				this.url += "/Info";
+				if (this.url != "") this.url += "/Info";
 				Debug.Log("Got service URL: " + this.url);
 				LocalizationController.currentLanguage = GetLanguageFromCulture(configQuery.culture);
 				Debug.Log("Got language \"" + LocalizationController.currentLanguage + "\" from culture \"" + configQuery.culture + "\"");
@@ -272,7 +273,7 @@ public class LegoStorageEngine : StorageEngine
 		} 
 		else 
 		{
-			theURL = "MyGame.unity3d?configUrl=http://config.example/public/game/config.aspx";
+			theURL = "MyGame.unity3d?configUrl=" + configUrl;
 		}
 		Match test = new Regex(@".*\?.*&?configUrl=(?<url>[^&\s]*)",
 				RegexOptions.Compiled | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace | RegexOptions.Multiline).Match(theURL);
