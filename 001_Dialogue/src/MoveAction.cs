@@ -41,6 +41,7 @@ public class MoveAction : AgentAction {
 			Vector3 destination = path[i];
 			ObstacleController.get.GetSafeTargetPosition(agent, 0f, ref destination);
 			distance += (destination - previousPosition).magnitude;
+			previousPosition = destination;
 		}
 		
 		if(distance > distancePerStep)

@@ -346,9 +346,9 @@ public class Obstacle {
 
   void GetEndPoints(Transform transform, Vector3 me, Vector3 other, ref Vector3[] points, int index) {
     points[index++] = transform.TransformPoint(me);
-    points[index++] = transform.TransformPoint(me + 2 * new Vector3(0, 0, other.z));
-    points[index++] = transform.TransformPoint(me + 2 * new Vector3(other.x, 0, 0));
-    points[index  ] = transform.TransformPoint(me + 2 * new Vector3(other.x, 0, other.z));
+    points[index++] = transform.TransformPoint(new Vector3(me.x, me.y, other.z));
+    points[index++] = transform.TransformPoint(new Vector3(other.x, me.y, me.z));
+    points[index  ] = transform.TransformPoint(new Vector3(other.x, me.y, other.z));
   }
 
   AvoidancePath GetSlicePath(Polygon polygon, Vector2 lineStart, Vector2 lineEnd, int sliceStart, int sliceEnd, int sliceLength, PointLocation pointLocation) {

@@ -115,7 +115,7 @@ public class ObstacleController : MonoBehaviour
             {
                 BoxCollider boxCollider = puppet.AddComponent(typeof(BoxCollider)) as BoxCollider;
                 boxCollider.size = agent.template.obstacleSize;
-                boxCollider.center = agent.transform.position + Vector3.up * (boxCollider.size.y / 2);
+                boxCollider.center = Vector3.up * (boxCollider.size.y / 2);
                 obstacles.Add(boxCollider.GetInstanceID(), new Obstacle(agent, puppet.collider));
             }
             else
