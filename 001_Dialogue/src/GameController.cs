@@ -269,6 +269,10 @@ public class GameController : MonoBehaviour, IStorable {
 			Storage.directory = originaleDirectory + "Profile";
 			Storage.Save(PlayerProfileController.get.currentProfile);
 			
+			// awards
+			Storage.directory = originaleDirectory + "Awards";
+			Storage.Save(AwardController.get);
+			
 			
 			Storage.directory = originaleDirectory;
 			
@@ -283,6 +287,9 @@ public class GameController : MonoBehaviour, IStorable {
 			Storage.directory = originaleDirectory + "Profile";
 			Storage.Load(PlayerProfileController.get.currentProfile);
 			
+			Storage.directory = originaleDirectory + "Awards";
+			Storage.Load(AwardController.get);
+			
 			Storage.directory = originaleDirectory;
 		}
 	}
@@ -293,6 +300,7 @@ public class GameController : MonoBehaviour, IStorable {
 			
 			InfoController.get.storageData = InfoController.get.storageDataDefaults;
 			PlayerProfileController.get.storageData = PlayerProfileController.get.storageDataDefaults;
+			AwardController.get.storageData = AwardController.get.storageDataDefaults;
 			
 			return data;
 		}

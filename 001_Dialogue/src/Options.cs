@@ -159,7 +159,7 @@ public class Options : MonoBehaviour, IStorable
         }
         set
         {
-            current.softwareCursor = true;
+            current.softwareCursor = value;
         }
     }
 

@@ -145,6 +145,7 @@ public class ShowRoom : MonoBehaviour
     private void OnePlayerInit()
     {
         CreatePlayerModel(ref selectedGlatorian, PlayerProfileController.get.currentProfile.avatar);
+        CheckForNewAwards();
         StartCoroutine("SaveGame");
     }
 
@@ -464,6 +465,7 @@ public class ShowRoom : MonoBehaviour
 
     private void CheckForNewAwards(GUIController.GUIBlock caller)
     {
+        AwardController.get.UpdateNewAwards();
         if (AwardController.get.newAwards.Count > 0) {
             // Close the caller block immediately
             if (caller != null) {
@@ -471,7 +473,6 @@ public class ShowRoom : MonoBehaviour
             }
             string message = Local.STR[String.Format("Award{0}Unlocked", (AwardController.get.newAwards.Count <= 1 ? "" : "s"))].Replace("{0}", AwardController.get.newAwards.Count.ToString());
             GUIController.get.ShowNotification(message, Local.STR["Congratulations"], Notification.OKButton(Local.STR["OK"], ShowAwardEffect));
-            AwardController.get.UpdateNewAwards();
         }
     }
 
@@ -498,13 +499,13 @@ public class ShowRoom : MonoBehaviour
                 scrollPosition = GUILayout.BeginScrollView(scrollPosition);
                     GUILayout.BeginHorizontal();
                         GUILayout.BeginVertical();
-                            DrawAwardRange(0, AwardController.get.awards.Count/3);
+                            DrawAwardRange(0, (AwardController.get.awards.Count+2)/3-1);
                         GUILayout.EndVertical();
                         GUILayout.BeginVertical();
-                            DrawAwardRange(AwardController.get.awards.Count/3+1, AwardController.get.awards.Count/3*2+1);
+                            DrawAwardRange((AwardController.get.awards.Count+2)/3, (AwardController.get.awards.Count*2+2)/3-1);
                         GUILayout.EndVertical();
                         GUILayout.BeginVertical();
-                            DrawAwardRange(AwardController.get.awards.Count/3*2+2, AwardController.get.awards.Count-1);
+                            DrawAwardRange((AwardController.get.awards.Count*2+2)/3, AwardController.get.awards.Count-1);
                         GUILayout.EndVertical();
                     GUILayout.EndHorizontal();
                 GUILayout.EndScrollView();
@@ -1072,7 +1073,7 @@ public class ShowRoom : MonoBehaviour
         headlineLabel.alignment = TextAnchor.MiddleCenter;
         headlineLabel.normal.textColor = darkRed;
         pageStyle = new GUIStyle(GUI.skin.box);
-        pageStyle.padding.Add(new Rect(10, 10, 10, 10));
+        pageStyle.padding = new RectOffset(pageStyle.padding.left + 10, pageStyle.padding.right + 10, pageStyle.padding.top + 10, pageStyle.padding.bottom + 10);
 
         GUILayout.BeginArea(Utilities.Scale(CameraController.get.screenRect, 0.95f, true));
             GUIUtilities.BeginCenter();

@@ -163,7 +163,8 @@ namespace UnityEngine
 		/// <summary>Host: where a changed screen is printed.</summary>
 		public static Action<IList<string>> ScreenChanged = lines => { foreach (string l in lines) Console.WriteLine(l); };
 		static List<string> lines = new List<string>(), lastScreen = new List<string>();
-		static int indent, fieldCount;
+		static List<bool> inWindow = new List<bool>(), lastInWindow = new List<bool>();
+		static int indent, fieldCount, windowDepth, pendingSkip;
 		static string pendingClick;
 		static int pendingField = -1; static string pendingText;
 		static bool recording;
@@ -174,7 +175,7 @@ namespace UnityEngine
 		{
 			current = b;
 			GUI.matrix = Matrix4x4.identity; color = backgroundColor = contentColor = Color.white; enabled = true;
-			if (Event.current.type == EventType.Repaint && !recording) { recording = true; lines = new List<string>(); indent = 0; fieldCount = 0; }
+			if (Event.current.type == EventType.Repaint && !recording) { recording = true; lines = new List<string>(); inWindow = new List<bool>(); indent = 0; fieldCount = 0; }
 		}
 		internal static void EndFrame()
 		{
@@ -182,18 +183,23 @@ namespace UnityEngine
 			{
 				recording = false;
 				pendingClick = null; pendingField = -1;
+				lastInWindow = inWindow;
 				if (!lines.SequenceEqual(lastScreen)) { lastScreen = lines; ScreenChanged(lines); }
 			}
-			else if (lastScreen.Count > 0) { lastScreen = new List<string>(); ScreenChanged(lastScreen); }
+			else if (lastScreen.Count > 0) { lastScreen = new List<string>(); lastInWindow = new List<bool>(); ScreenChanged(lastScreen); }
 			current = null;
 		}
-		/// <summary>Host: the next pass answers true for the first control whose text is TEXT (exactly, else the first that contains it).</summary>
+		/// <summary>Host: the next pass answers true for the first control whose text is TEXT (exactly, else the first that contains it), one in a window first.</summary>
 		public static bool Click(string text)
 		{
 			string target = null;
 			foreach (string l in lastScreen) { string t = ClickableText(l); if (t != null && t == text) { target = t; break; } }
 			if (target == null) foreach (string l in lastScreen) { string t = ClickableText(l); if (t != null && t.Contains(text)) { target = t; break; } }
 			pendingClick = target;
+			// a window is drawn over the rest of the screen: of several controls with this text, the first in a window takes the click
+			pendingSkip = 0;
+			for (int i = 0, n = 0; target != null && i < lastScreen.Count; i++)
+				if (ClickableText(lastScreen[i]) == target) { if (i < lastInWindow.Count && lastInWindow[i]) { pendingSkip = n; break; } n++; }
 			return target != null;
 		}
 		static string ClickableText(string line)
@@ -205,11 +211,13 @@ namespace UnityEngine
 		/// <summary>Host: the n-th text field (1-based) of the next pass gets TEXT.</summary>
 		public static void Type(int n, string text) { pendingField = n; pendingText = text; }
 
-		static void Record(string line) { if (recording && Event.current != null && Event.current.type == EventType.Repaint) lines.Add(new string(' ', indent * 2) + line.Replace("\n", " / ")); }
+		static void Record(string line) { if (recording && Event.current != null && Event.current.type == EventType.Repaint) { lines.Add(new string(' ', indent * 2) + line.Replace("\n", " / ")); inWindow.Add(windowDepth > 0); } }
 		internal static void Indent(int d) { indent = Math.Max(0, indent + d); }
 		static bool Answer(string shown)
 		{
-			if (!recording || Event.current.type != EventType.Repaint || pendingClick == null || !enabled || shown != pendingClick) return false;
+			if (!recording || Event.current.type != EventType.Repaint || pendingClick == null || shown != pendingClick) return false;
+			if (pendingSkip > 0) { pendingSkip--; return false; }
+			if (!enabled) return false;
 			pendingClick = null;
 			return true;
 		}
@@ -246,11 +254,13 @@ namespace UnityEngine
 		internal static void DoWindow(int id, WindowFunction func, GUIContent title)
 		{
 			Record("[window] " + title.Shown);
-			Indent(1);
-			try { func(id); } finally { Indent(-1); }
+			Indent(1); windowDepth++;
+			try { func(id); } finally { Indent(-1); windowDepth--; }
 		}
 		internal static GUIContent C(string t) { return new GUIContent(t ?? ""); }
 		internal static GUIContent C(Texture t) { return new GUIContent(t); }
+		// an empty control shows its style's background, as the engine draws it
+		internal static GUIContent C(GUIContent c, GUIStyle s) { return string.IsNullOrEmpty(c.text) && c.image == null && s != null && s.normal.background != null ? new GUIContent(s.normal.background) : c; }
 
 		public static void Label(Rect r, string text) { DoLabel(C(text)); }
 		public static void Label(Rect r, Texture image) { DoLabel(C(image)); }
@@ -269,7 +279,7 @@ namespace UnityEngine
 		public static bool Button(Rect r, GUIContent content) { return DoButton(content); }
 		public static bool Button(Rect r, string text, GUIStyle style) { return DoButton(C(text)); }
 		public static bool Button(Rect r, Texture image, GUIStyle style) { return DoButton(C(image)); }
-		public static bool Button(Rect r, GUIContent content, GUIStyle style) { return DoButton(content); }
+		public static bool Button(Rect r, GUIContent content, GUIStyle style) { return DoButton(C(content, style)); }
 		public static bool RepeatButton(Rect r, string text) { return DoButton(C(text)); }
 		public static bool Toggle(Rect r, bool value, string text) { return DoToggle(value, C(text)); }
 		public static bool Toggle(Rect r, bool value, GUIContent content) { return DoToggle(value, content); }
@@ -341,7 +351,7 @@ namespace UnityEngine
 		public static bool Button(GUIContent content, params GUILayoutOption[] o) { return GUI.DoButton(content); }
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] o) { return GUI.DoButton(GUI.C(text)); }
 		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] o) { return GUI.DoButton(GUI.C(image)); }
-		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] o) { return GUI.DoButton(content); }
+		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] o) { return GUI.DoButton(GUI.C(content, style)); }
 		public static bool RepeatButton(string text, params GUILayoutOption[] o) { return GUI.DoButton(GUI.C(text)); }
 		public static bool RepeatButton(GUIContent content, params GUILayoutOption[] o) { return GUI.DoButton(content); }
 		public static bool RepeatButton(Texture image, params GUILayoutOption[] o) { return GUI.DoButton(GUI.C(image)); }
