@@ -162,7 +162,8 @@ public class CameraTests
 
 		Walk(player, new Vector3(-5, 0, 0));
 		Near(new Vector3(-5, 5, -10), cam.position);
-		Assert.Equal(45f, cam.fieldOfView);
+		Assert.Equal(45f, cam.fieldOfView);		// the areas stay entered: the next level must not meet them destroyed
+		CameraArea.enteredAreas.Clear();
 	}
 
 	[Fact]
