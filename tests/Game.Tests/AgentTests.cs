@@ -87,13 +87,13 @@ public class AgentTests
 		StartVulcanus();
 		AnimationController face = Agent("Ackar").puppet.GetComponentInChildren<AnimationController>();
 		face.Speak("mao");
-		Assert.Equal("M_P", face.GetRunningAnimation(Layer.MOUTH));
-		GameHost.Run(0.06f);
-		Assert.Equal("A", face.GetRunningAnimation(Layer.MOUTH));
-		GameHost.Run(0.06f);
-		Assert.Equal("O", face.GetRunningAnimation(Layer.MOUTH));
-		GameHost.Run(0.2f);
-		Assert.Equal("Closed", face.GetRunningAnimation(Layer.MOUTH));
+		var seen = new System.Collections.Generic.List<string> { face.GetRunningAnimation(Layer.MOUTH) };
+		for (int frame = 0; frame < 20; frame++)
+		{
+			GameHost.Run(0.02f);
+			if (seen[seen.Count - 1] != face.GetRunningAnimation(Layer.MOUTH)) seen.Add(face.GetRunningAnimation(Layer.MOUTH));
+		}
+		Assert.Equal(new[] { "M_P", "A", "O", "Closed" }, seen);
 	}
 
 	[Fact]

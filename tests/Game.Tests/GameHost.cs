@@ -35,7 +35,7 @@ static class GameHost
 
 	public static void Run(float seconds)
 	{
-		for (float t = 0f; t < seconds; t += 0.02f) Engine.Frame(0.02f);
+		for (int frame = Mathf.CeilToInt(seconds / 0.02f - 0.001f); frame > 0; frame--) Engine.Frame(0.02f);
 	}
 
 	public static bool Click(string text)
