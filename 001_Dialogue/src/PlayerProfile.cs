@@ -366,6 +366,9 @@ public class PlayerProfile : IStorable
             }
             Options.get.storageData = Options.get.storageDataDefaults;
             AudioController.get.storageData = AudioController.get.storageDataDefaults;
+            // The setter reads every key of storageData: the others come from a new profile's starting values
+            foreach(DictionaryEntry entry in new PlayerProfile().storageData)
+                if(!storageData.ContainsKey(entry.Key)) storageData[entry.Key] = entry.Value;
             return storageData;
         }
     }

@@ -12,7 +12,7 @@ using UnityEngine;
 using System;
 using System.Text.RegularExpressions;
 
-public class ProfileSelection : MonoBehaviour
+public partial class ProfileSelection : MonoBehaviour
 {
     /// <summary>
     /// The integer values are passed as GUILayout.Window ids; the password and delete dialogs reuse
