@@ -74,7 +74,7 @@ public class AnimatedTexture : MonoBehaviour {
 
 			// split into horizontal and vertical index
 			float uIndex = index % tiles.x / tiles.x;
-			float vIndex = 1 - Mathf.Ceil(index / tiles.x) / tiles.y;
+			float vIndex = 1 - Mathf.Floor(index / tiles.x) / tiles.y;
 			
 			// build offset
 			// v coordinate is the bottom of the image in opengl so we need to invert.

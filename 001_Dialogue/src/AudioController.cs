@@ -52,22 +52,20 @@ public class AudioController : MonoBehaviour, IStorable {
 	private void Init () {
 		guiClips[SoundEffect.CLICK_BUTTON] = new string[] { "button_light_2" };
 
-		if(Application.isEditor) {
-			for(int i = 0; i < Enum.GetValues(typeof(SoundEffect)).Length; i++) {
-				SoundEffect sound = (SoundEffect)i;
+		for(int i = 0; i < Enum.GetValues(typeof(SoundEffect)).Length; i++) {
+			SoundEffect sound = (SoundEffect)i;
 
-				if(guiClips.ContainsKey(sound)) {
-					string[] clips = guiClips[sound];
+			if(guiClips.ContainsKey(sound)) {
+				string[] clips = guiClips[sound];
 
-					foreach(string clip in clips) {
-						if(AssetController.get.GetAudioClipByName(clip) == null) {
-							Debug.LogWarning("Sound effect " + sound + ": Sound clip is missing \"" + clip + "\"");
-						}
+				foreach(string clip in clips) {
+					if(Application.isEditor && AssetController.get.GetAudioClipByName(clip) == null) {
+						Debug.LogWarning("Sound effect " + sound + ": Sound clip is missing \"" + clip + "\"");
 					}
-
-				} else {
-					guiClips[sound] = new string[0];
 				}
+
+			} else {
+				guiClips[sound] = new string[0];
 			}
 		}
 	}
@@ -197,6 +195,7 @@ public class AudioController : MonoBehaviour, IStorable {
 			source.clip = clip;
 			source.loop = loop;
 			source.volume = volume;
+			source.Play();
 
 			SourceInfo info = new SourceInfo();
 			info.source = source;
@@ -285,7 +284,7 @@ public class AudioController : MonoBehaviour, IStorable {
 			Hashtable ht = new Hashtable();
 
 			ht["masterVolume"] 			= 1f;
-			ht["environmental"]    		= 0f;
+			ht["environmental"]    		= 1f;
 
 			return ht;
 		}

@@ -22,9 +22,10 @@ public class AudioSourceExt : MonoBehaviour
         source.minVolume = minVolume;
         source.maxVolume = maxVolume;
         source.rolloffFactor = rolloffFactor;
+        if (playOnAwake) source.Play();
     }
 
     void Update() {
-        source.volume = AudioController.get.masterVolume * volume;
+        source.volume = volume;
     }
 }

@@ -7,8 +7,8 @@ using System.Collections.Generic;
 /// </summary>
 public class HighlightOnMouseOver : MonoBehaviour
 {
-	public Color highlightColor;
-	public Vector3 modifier;
+	public Color highlightColor = Color.white;
+	public Vector3 modifier = Vector3.one;
 	Dictionary< Material, Color > materials = new Dictionary< Material, Color >();
 	
 	void Start()

@@ -103,7 +103,7 @@ public class ScrollingTexture : MonoBehaviour
 	private float ComputePlacement(float scrollSpeed, float sinusRange, float waveTime, float scale)
 	{
 		float scroll 	= scrollSpeed * Time.time;
-		float sinus 	= sinusRange * Mathf.Sin(2.0f * Mathf.PI * Time.time / waveTime);
+		float sinus 	= (waveTime != 0.0f) ? sinusRange * Mathf.Sin(2.0f * Mathf.PI * Time.time / waveTime) : 0.0f;
 		return (scroll + sinus) * scale;
 	}
 }

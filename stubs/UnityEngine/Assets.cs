@@ -101,6 +101,8 @@ namespace UnityEngine
 		public Vector2 GetTextureScale(string name) { return Get(name + "_Scale", Vector2.one); }
 		public bool SetPass(int pass) { return true; }
 		internal override Object CloneAsset() { return new Material(this); }
+		/// <summary>The inspector's view: the name and the properties set on it.</summary>
+		public override string ToString() { return name + " {" + string.Join(", ", System.Linq.Enumerable.Select(properties, p => p.Key + " = " + (p.Value is Object ? ((Object)p.Value).name : p.Value))) + "}"; }
 	}
 	public class TextAsset : Object
 	{
@@ -123,7 +125,7 @@ namespace UnityEngine
 		int[][] submeshes;
 		public int vertexCount { get { return vertices.Length; } }
 		public int subMeshCount { get { return submeshes == null ? 1 : submeshes.Length; } set { submeshes = new int[value][]; for (int i = 0; i < value; i++) submeshes[i] = new int[0]; } }
-		public int[] GetTriangleStrip(int submesh) { return GetTriangles(submesh); }
+		public int[] GetTriangleStrip(int submesh) { return new int[0]; } // meshes here hold triangle lists only
 		public void SetTriangleStrip(int[] strip, int submesh) { SetTriangles(strip, submesh); }
 		public int[] GetTriangles(int submesh) { return submeshes == null ? triangles : submeshes[submesh]; }
 		public void SetTriangles(int[] tris, int submesh)

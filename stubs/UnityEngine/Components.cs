@@ -35,6 +35,26 @@ namespace UnityEngine
 		public float aspect { get { return _aspect ?? pixelWidth / Mathf.Max(1f, pixelHeight); } set { _aspect = value; } }
 		public void ResetAspect() { _aspect = null; }
 		public void Render() { }
+		static GameObject hovered;
+		static Camera() { Engine.PerFrame += Frame; }
+		/// <summary>Once a frame: OnRenderImage on the components of each camera's object, and OnMouseEnter/OnMouseExit on the collider under the mouse.</summary>
+		static void Frame()
+		{
+			foreach (Camera c in allCameras)
+				if (c.enabled)
+					foreach (MonoBehaviour b in c.GetComponents<MonoBehaviour>())
+					{
+						System.Reflection.MethodInfo m = b.enabled ? b.GetType().GetMethod("OnRenderImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) : null;
+						try { if (m != null) m.Invoke(b, new object[] { RenderTexture.GetTemporary(Screen.width, Screen.height), null }); }
+						catch (System.Reflection.TargetInvocationException e) { Engine.ReportException(e.InnerException); }
+					}
+			RaycastHit hit;
+			GameObject over = main != null && Physics.Raycast(main.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.gameObject : null;
+			if (over == hovered) return;
+			if (hovered) hovered.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+			hovered = over;
+			if (over) over.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+		}
 		Vector3 ViewDir(Vector2 viewport)
 		{
 			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -81,11 +101,27 @@ namespace UnityEngine
 		public Material sharedMaterial { get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; } set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; } }
 		public Material material
 		{
-			get { if (sharedMaterials.Length == 0) sharedMaterials = new Material[] { new Material() }; return sharedMaterials[0]; }
+			get { if (sharedMaterials.Length == 0) sharedMaterials = new Material[] { new Material() }; return materials[0]; }
 			set { sharedMaterial = value; }
 		}
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+		bool instanced, wasVisible;
+		/// <summary>The renderer's own copies of its shared materials, made on first use.</summary>
+		public Material[] materials
+		{
+			get { if (!instanced) { instanced = true; sharedMaterials = Array.ConvertAll(sharedMaterials, m => m != null ? new Material(m) : null); } return sharedMaterials; }
+			set { sharedMaterials = value; instanced = true; }
+		}
 		public bool isVisible { get { return enabled && gameObject.active; } }
+		static Renderer() { Engine.PerFrame += () => { foreach (Renderer r in FindObjectsOfType(typeof(Renderer))) r.CheckVisible(); }; }
+		/// <summary>OnBecameVisible/OnBecameInvisible when the renderer's centre enters or leaves the view of every enabled camera.</summary>
+		void CheckVisible()
+		{
+			Vector3 centre = bounds.center;
+			bool visible = isVisible && Array.Exists(Camera.allCameras, c => { Vector3 v = c.WorldToViewportPoint(centre); return c.enabled && v.z > 0f && v.z <= c.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f; });
+			if (visible == wasVisible) return;
+			wasVisible = visible;
+			gameObject.SendMessage(visible ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+		}
 		public virtual Bounds bounds
 		{
 			get
@@ -419,15 +455,33 @@ namespace UnityEngine
 		public void Sample() { }
 	}
 
-	/// <summary>A legacy particle emitter: counts what it would emit, draws nothing.</summary>
+	/// <summary>A legacy particle emitter: each frame it emits while `emit` is on (all at once when oneShot) and its
+	/// particles live for their energy in seconds; it draws nothing. With a ParticleAnimator set to autodestruct, the
+	/// object is destroyed once it has emitted and no particle is left.</summary>
 	public class ParticleEmitter : Component
 	{
-		public bool emit = true, enabled = true, useWorldSpace = true;
+		public bool emit = true, enabled = true, useWorldSpace = true, oneShot;
 		public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
 		public Vector3 worldVelocity, localVelocity, rndVelocity;
-		public int particleCount { get; private set; }
-		public void Emit() { particleCount += (int)Random.Range(minEmission, maxEmission); }
-		public void Emit(int count) { particleCount += count; }
-		public void ClearParticles() { particleCount = 0; }
+		readonly List<float> deaths = new List<float>();
+		float due; bool emitted;
+		public int particleCount { get { return deaths.Count; } }
+		public void Emit() { Emit((int)Random.Range(minEmission, maxEmission)); }
+		public void Emit(int count) { for (int i = 0; i < count; i++) deaths.Add(Time.time + Random.Range(minEnergy, maxEnergy)); emitted |= count > 0; }
+		public void ClearParticles() { deaths.Clear(); }
+		static ParticleEmitter() { Engine.PerFrame += () => { foreach (ParticleEmitter e in FindObjectsOfType(typeof(ParticleEmitter))) e.Step(); }; }
+		void Step()
+		{
+			deaths.RemoveAll(t => t <= Time.time);
+			ParticleAnimator animator = GetComponent<ParticleAnimator>();
+			if (animator != null && animator.autodestruct && emitted && deaths.Count == 0) { Destroy(gameObject); return; }
+			if (!emit || !enabled) return;
+			if (oneShot) { if (deaths.Count == 0) Emit(); return; }
+			due += Random.Range(minEmission, maxEmission) * Time.deltaTime;
+			Emit((int)due);
+			due -= (int)due;
+		}
 	}
+	public class ParticleAnimator : Component { public bool autodestruct; }
+	public class ParticleRenderer : Renderer { }
 }
