@@ -222,10 +222,11 @@ namespace UnityEngine
 			Dictionary<object, object> map = new Dictionary<object, object>();
 			GameObject clone = CloneTree(source, map);
 			clone.name = source.name + "(Clone)";
-			if (position.HasValue) clone.transform.localPosition = position.Value;
-			if (rotation.HasValue) clone.transform.localRotation = rotation.Value;
 			foreach (KeyValuePair<object, object> pair in map.ToList())
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map, 0);
+			clone.transform.SetParentKeepLocal(null); // a copy of a child object is a root object
+			if (position.HasValue) clone.transform.localPosition = position.Value;
+			if (rotation.HasValue) clone.transform.localRotation = rotation.Value;
 			AwakenTree(clone);
 			return original is GameObject ? (Object)clone : (Object)map[original];
 		}
