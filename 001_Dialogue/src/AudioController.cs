@@ -195,6 +195,7 @@ public class AudioController : MonoBehaviour, IStorable {
 			source.clip = clip;
 			source.loop = loop;
 			source.volume = volume;
+			source.Play();
 
 			SourceInfo info = new SourceInfo();
 			info.source = source;
@@ -283,7 +284,7 @@ public class AudioController : MonoBehaviour, IStorable {
 			Hashtable ht = new Hashtable();
 
 			ht["masterVolume"] 			= 1f;
-			ht["environmental"]    		= 0f;
+			ht["environmental"]    		= 1f;
 
 			return ht;
 		}
