@@ -66,11 +66,11 @@ public class ConversationAgent : Agent
 	protected static ConversationAgent currentAgent;
 
 	[HideInInspector]
-	public ConversationCameraAngle[] cameraAngles;
+	public ConversationCameraAngle[] cameraAngles = new ConversationCameraAngle[0];
 	[HideInInspector]
 	public int previewCamera;
 
-	protected Hashtable topicLayer;
+	protected Hashtable topicLayer = new Hashtable();
 	protected Conversation _conversation;
 	static private GUIController.GUIBlock currentBlock;
 	protected int conversationLength;
@@ -265,6 +265,7 @@ public class ConversationAgent : Agent
 
 	protected void ShowNextCameraAngle()
 	{
+		if (this.cameraAngles.Length == 0) return;
 		ConversationCameraAngle camA = this.cameraAngles[0];
 		int totalTopics = 0;
 

@@ -266,7 +266,7 @@ public class ActionParser : IScriptCommand
 				varname = tok.stringval;
 			else {
 				nextToken = tok;
-				varname = "%ONCE%" + location + '.' + scriptText.GetHashCode ();
+				varname = "%ONCE%" + location + '.' + System.Linq.Enumerable.Aggregate (scriptText, 0, (h, c) => h * 31 + c); // the same in every run, unlike string.GetHashCode
 			}
 			return ParseOptIf (new Cmd_ONCE (command, varname));
 		} else {

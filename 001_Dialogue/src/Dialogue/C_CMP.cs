@@ -60,7 +60,7 @@ namespace Dialogue {
 				else if (null == val1 || null == val2) {
 					return !negate;
 				}
-				else if (val1 is IComparable && val2 is IComparable) {
+				else if (val1 is IComparable && val1.GetType() == val2.GetType()) {
 					val = ((IComparable)val1).CompareTo((IComparable)val2);
 				}
 				else {

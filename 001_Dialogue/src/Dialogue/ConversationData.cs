@@ -23,7 +23,7 @@ namespace Dialogue {
 			while (true) {
 				Match m = reCondition.Match(_text);
 				if (m.Success) {
-					predicateText += m.Groups["condition"].Value;
+					predicateText += m.Groups["condition"].Value + " ";
 					_text = reCondition.Replace(_text, "", 1);
 				}
 				else
