@@ -7,7 +7,7 @@ using System.Text;
 
 public class DatabaseStorageEngine : StorageEngine
 {
-    string URL = "http://203.0.113.10/temp/dbtest/dbquery.php";
+    public string URL = "http://203.0.113.10/temp/dbtest/dbquery.php";
 
     string log = "";
     string secretKey = "YOUR_SECRET_KEY";

@@ -8,7 +8,7 @@ using Xunit;
 
 public class LegoStorageTests
 {
-	static int FreePort()
+	internal static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
@@ -26,7 +26,7 @@ public class LegoStorageTests
 		Storage.engineGameObject.GetComponent<LegoStorageEngine>().configUrl = configUrl;
 	}
 
-	static StorageOperation.Operation Execute(StorageOperation.Operation o, System.Func<bool> until = null)
+	internal static StorageOperation.Operation Execute(StorageOperation.Operation o, System.Func<bool> until = null)
 	{
 		StorageOperation.Operation done = null;
 		Storage.Execute(o, x => done = x);
