@@ -9,6 +9,7 @@ public class WalkTests
 	static void StartDwelling()
 	{
 		GameHost.Start("VulcDwelling");
+		Options.softwareCursor = true; // the cursor kinds are drawn (an earlier test may have loaded options without)
 		GameHost.Run(0.5f);
 	}
 
@@ -68,11 +69,11 @@ public class WalkTests
 	public void AClickOnATalkerWalksToItsTalkPositionAndAClickTriggerFires()
 	{
 		StartDwelling();
-		Agent ackar = GameObject.Find("Ackar").GetComponent<Agent>();
-		MouseOn(ackar.puppet.position + Vector3.up * 2f);
+		Agent berix = GameObject.Find("Berix").GetComponent<Agent>();
+		MouseOn(berix.puppet.position + Vector3.up * 2f);
 		Assert.Contains("[texture] Talk", GameHost.Output);
 		GameHost.Run(7f);
-		Assert.Equal(((ConversationAgent)ackar).GetTalkPosition(), Player.get.position);
+		Assert.Equal(((ConversationAgent)berix).GetTalkPosition(), Player.get.position);
 
 		MouseOn(new Vector3(-3, 2, 5.5f));
 		Assert.Contains("[texture] ChangeScene", GameHost.Output);
@@ -134,10 +135,10 @@ public class WalkTests
 		Assert.False(crate.IsPointInside(new Vector2(4, 0)));
 
 		// an agent's object away from the origin: its puppet's collider still stands on the puppet
-		Agent ackar = GameObject.Find("Ackar").GetComponent<Agent>();
-		ackar.transform.position = new Vector3(5, 0, 5);
-		ackar.SpawnPuppet();
-		Assert.True(ackar.puppetCollider.bounds.Contains(ackar.puppet.position + Vector3.up));
+		Agent berix = GameObject.Find("Berix").GetComponent<Agent>();
+		berix.transform.position = new Vector3(5, 0, 5);
+		berix.SpawnPuppet();
+		Assert.True(berix.puppetCollider.bounds.Contains(berix.puppet.position + Vector3.up));
 	}
 
 	[Fact]
