@@ -87,7 +87,7 @@ public partial class Agent : Timeline, IStorable
         set { _moveVector = value; }
     }
 
-    protected List<string> visibleProps;
+    protected List<string> visibleProps = new List<string>();
     protected bool _visible;
     public bool visible
     {

@@ -33,7 +33,7 @@ public class FightAnnouncement : MonoBehaviour
 	private float whenToHide;
 	private Type type;
 	private GUIController.GUIBlock block;
-	private Color smallColor;
+	private Color smallColor = Color.white;
 
 	private void OnDisable()
 	{

@@ -755,7 +755,7 @@ public class FightController : MiniGame
                 } else {
                     float lightDamage = InfoController.get.CalcLightDamage(attackerStats);
                     attacked.health -= lightDamage;
-                    attacked.HeavyImpact();
+                    attacked.LightImpact();
                     
                     attacker.fightStats.lightHits++;
                     attacker.fightStats.mostHitDamage = Mathf.Max((lightDamage / (float)attacked.maxHealth), attacker.fightStats.mostHitDamage);

@@ -90,9 +90,9 @@ public class FightStats
         get { return lightHits + heavyHits + thornaxHits + kickHits; }
     }
 
-    public int totalHitSuccess
+    public float totalHitSuccess
     {
-        get { return totalHits / (lightAttacks + heavyAttacks + thornaxAttacks + kickAttacks); }
+        get { return totalHits / (float)(lightAttacks + heavyAttacks + thornaxAttacks + kickAttacks); }
     }
 
     public void ResetRoundStats()

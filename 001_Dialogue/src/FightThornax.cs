@@ -77,7 +77,7 @@ public class FightThornax : MonoBehaviour
                     rigidbody.angularVelocity = Random.onUnitSphere * Random.Range(1f, 10f);
                 }
 
-                FightController.get.Hit(shooter, FightController.AttackType.THORNAX);
+                FightController.get.Hit(shooter, firedFromShortRange ? FightController.AttackType.THORNAX_CLOSE : FightController.AttackType.THORNAX);
             }
         }
     }

@@ -468,7 +468,7 @@ public class Glatorian : Agent {
 				
 				subHealth += healingAmount;
 
-				fightStats.healed = healingAmount;
+				fightStats.healed += healingAmount;
 
 				yield return 0;
 			}

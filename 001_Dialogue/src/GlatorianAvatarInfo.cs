@@ -121,6 +121,8 @@ public class GlatorianAvatarInfo : GlatorianInfo, IStorable
                 profile.mostFightTaunts = Mathf.Max(profile.mostFightTaunts, fightStats.taunts);
                 profile.mostFightBackrolls = Mathf.Max(profile.mostFightBackrolls, fightStats.backrolls);
                 profile.mostFightOneHitDamagePercent = Mathf.Max(profile.mostFightOneHitDamagePercent, fightStats.mostHitDamage);
+                profile.mostFightHeal = Mathf.Max(profile.mostFightHeal, fightStats.healed);
+                profile.mostFightHitsSucceededPercent = Mathf.Max(profile.mostFightHitsSucceededPercent, fightStats.totalHitSuccess);
             }
 
             this.fightsWon++;

@@ -114,7 +114,7 @@ public class GlatorianFightAI : MonoBehaviour
 				}
 				else
 				{
-					if(!Dice(aiBehaviour.attackOrWander / 100f))
+					if(!Dice(aiBehaviour.attackOrWander))
 					{
 						if(Dice(0.5f))
 						{
@@ -242,7 +242,7 @@ public class GlatorianFightAI : MonoBehaviour
 	{
 		if(!me.isParrying && !me.isDodging && state != AIState.WANDER_BACKWARD)
 		{
-			if(!Dice(aiBehaviour.stayOrChicken / 10))
+			if(!Dice(aiBehaviour.stayOrChicken))
 			{
 				wanderTimeLeft = 0.5f;
 				state = AIState.WANDER_BACKWARD;
@@ -259,7 +259,7 @@ public class GlatorianFightAI : MonoBehaviour
 			DecidePassiveDefense();
 		else if(!me.isParrying && !me.isDodging && state != AIState.WANDER_BACKWARD)
 		{
-			if(!Dice(aiBehaviour.stayOrChicken / 10))
+			if(!Dice(aiBehaviour.stayOrChicken))
 			{
 				wanderTimeLeft = 0.5f;
 				state = AIState.WANDER_BACKWARD;

@@ -64,6 +64,11 @@ public class GlatorianStats : IStorable {
             data["strength"] = strength;
             data["toughness"] = toughness;
             data["mind"] = mind;
+            data["lightDamage"] = damage.lightDamage;
+            data["heavyDamage"] = damage.heavyDamage;
+            data["kickDamage"] = damage.kickDamage;
+            data["thornaxDamage"] = damage.thornaxDamage;
+            data["blockDamage"] = damage.blockDamage;
             return data;
         }
         set {
@@ -71,6 +76,8 @@ public class GlatorianStats : IStorable {
             strength = (int) value["strength"];
             toughness = (int) value["toughness"];
             mind = (int) value["mind"];
+            damage = new GlatorianDamageUpgrades((int) value["lightDamage"], (int) value["heavyDamage"],
+                (int) value["kickDamage"], (int) value["thornaxDamage"], (int) value["blockDamage"]);
         }
     } // storageData
 

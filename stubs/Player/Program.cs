@@ -134,6 +134,13 @@ static class Program
 				string text = v is System.Collections.IList && !(v is string) ? "[" + string.Join(", ", ((System.Collections.IList)v).Cast<object>().Select(o => o == null ? "null" : o.ToString())) + "]" : (v == null ? "null" : v.ToString());
 				Console.WriteLine("    " + f.Name + " = " + text);
 			}
+			// the game's own plain-valued properties too (health, state …), read in a guard: the inspector's debug view
+			foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (p.DeclaringType.Assembly == typeof(Component).Assembly || p.GetMethod == null || p.GetIndexParameters().Length > 0) continue;
+				if (!(p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string) || p.PropertyType == typeof(Vector3))) continue;
+				try { Console.WriteLine("    " + p.Name + " = " + p.GetValue(c)); } catch (Exception) { }
+			}
 		}
 	}
 }

@@ -88,9 +88,9 @@ public class AgentTests
 		AnimationController face = Agent("Ackar").puppet.GetComponentInChildren<AnimationController>();
 		face.Speak("mao");
 		Assert.Equal("M_P", face.GetRunningAnimation(Layer.MOUTH));
-		GameHost.Run(0.06f);
+		GameHost.Run(0.07f);	// a letter each 0.06 s: four frames end past it whatever the float rounding of the clock
 		Assert.Equal("A", face.GetRunningAnimation(Layer.MOUTH));
-		GameHost.Run(0.06f);
+		GameHost.Run(0.07f);
 		Assert.Equal("O", face.GetRunningAnimation(Layer.MOUTH));
 		GameHost.Run(0.2f);
 		Assert.Equal("Closed", face.GetRunningAnimation(Layer.MOUTH));
