@@ -7,17 +7,24 @@ public class FightTests
 	static FightController fc { get { return FightController.get; } }
 	static PlayerProfile profile { get { return PlayerProfileController.get.currentProfile; } }
 
-	/// <summary>Starts FightArena for the profile "Fighter" and runs the countdown; the AI plays player 2 (Malum) when asked to.</summary>
+	/// <summary>Starts FightArena, Skrall against Malum, for the profile "Fighter" and runs the countdown; the AI plays Malum when asked to.</summary>
 	static void StartFight(InfoController.GameMode mode, bool ai)
 	{
 		InfoController.get.gameMode = mode;
 		InfoController.get.player2IsAI = true;
+		InfoController.get.fightDifficulty = InfoController.Difficulty.NORMAL;
+		Options.ResetKeyBindings();
+		InfoController.get.player1 = new GlatorianInfo();	// Skrall
+		InfoController.get.player2 = new GlatorianInfo();
+		InfoController.get.player2.id = GlatorianID.Malum;
 		if (!PlayerProfileController.get.SetCurrentProfile("Fighter"))
 		{
 			PlayerProfileController.get.AddProfile(new PlayerProfile("Fighter"));
 			PlayerProfileController.get.SetCurrentProfile("Fighter");
 		}
 		Random.seed = 7;
+		// GameHost.Start destroys the storage engine an earlier test kept; forgetting its location makes a new one
+		typeof(Storage).GetField("_location", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, StorageLocation.AUTO_DETECT);
 		GameHost.Start("FightArena");
 		Object.FindObjectOfType<GlatorianFightAI>().enabled = ai;
 		GameHost.Run(3.5f);
