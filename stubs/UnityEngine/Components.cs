@@ -155,7 +155,8 @@ namespace UnityEngine
 		{
 			hit = new RaycastHit();
 			float d;
-			if (!bounds.IntersectRay(ray, out d) || d > distance) return false;
+			// as in the engine, a ray does not hit a collider it starts inside
+			if (bounds.Contains(ray.origin) || !bounds.IntersectRay(ray, out d) || d > distance) return false;
 			hit.point = ray.GetPoint(d); hit.distance = d; hit.collider = this;
 			hit.normal = -ray.direction;
 			return true;
