@@ -154,6 +154,7 @@ public class ShowRoom : MonoBehaviour
         g = new GameObject("SelectedGlatorian").AddComponent(typeof(ShowRoomGlatorian)) as Glatorian;
         g.info.id = info.id;
         g.templateID = (TemplateID) g.info.id;
+        g.visible = true;
         g.position = podiumPosition.center;
         g.Idle();
     }

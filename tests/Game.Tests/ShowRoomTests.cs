@@ -90,6 +90,17 @@ public class ShowRoomTests
 	}
 
 	[Fact]
+	public void TheAvatarStandsOnThePodiumAndAClickOnItOpensTheCharacterSheet()
+	{
+		Profile();
+		GameHost.Start("ShowRoom");
+		GameHost.Run(0.5f);
+		GameObject.Find("[SelectedGlatorian] (Glatorian)").SendMessage("OnMouseDown");
+		GameHost.Run(1f);
+		Assert.True(Shows("label: " + Local.STR["Abilities"]));
+	}
+
+	[Fact]
 	public void StatPointsCannotGoBelowZeroOrPastWhatIsFree()
 	{
 		GlatorianAvatarInfo avatar = Profile().avatar;
