@@ -23,8 +23,7 @@ public class FightTests
 			PlayerProfileController.get.SetCurrentProfile("Fighter");
 		}
 		Random.seed = 7;
-		// GameHost.Start destroys the storage engine an earlier test kept; forgetting its location makes a new one
-		typeof(Storage).GetField("_location", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, StorageLocation.AUTO_DETECT);
+		GameHost.ForgetStorageEngine();
 		GameHost.Start("FightArena");
 		Object.FindObjectOfType<GlatorianFightAI>().enabled = ai;
 		GameHost.Run(3.5f);

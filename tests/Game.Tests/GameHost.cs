@@ -33,6 +33,12 @@ static class GameHost
 		Engine.LoadLevelNow(Engine.Levels.IndexOf(level));
 	}
 
+	/// <summary>Engine.Reset destroys the storage engine a run keeps for good; forgetting its location makes Storage make a new one.</summary>
+	public static void ForgetStorageEngine()
+	{
+		typeof(Storage).GetField("_location", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, StorageLocation.AUTO_DETECT);
+	}
+
 	public static void Run(float seconds)
 	{
 		for (int frame = Mathf.CeilToInt(seconds / 0.02f - 0.001f); frame > 0; frame--) Engine.Frame(0.02f);

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +10,7 @@ public class LocalStorageTests
 	{
 		InfoController.get.storageData = InfoController.get.storageDataDefaults;
 		PlayerProfileController.get.ClearProfiles();
-		typeof(Storage).GetField("_location", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, StorageLocation.AUTO_DETECT);
+		GameHost.ForgetStorageEngine();
 		GameHost.Start(level);
 		GameHost.Run(0.5f);
 	}

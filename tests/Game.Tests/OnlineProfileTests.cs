@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -21,7 +20,7 @@ public class OnlineProfileTests : IDisposable
 		if (Directory.Exists("Storage")) Directory.Delete("Storage", true);
 		PlayerProfileController.get.ClearProfiles();
 		Storage.showStatusWindows = false;
-		typeof(Storage).GetField("_location", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, StorageLocation.AUTO_DETECT);
+		GameHost.ForgetStorageEngine();
 		GameHost.Start("ProfileSelection");
 		GameHost.Run(0.5f);
 		Assert.True(GameHost.Click(Local.STR["Online"]));

@@ -39,8 +39,7 @@ public class ShowRoomTests
 
 	static void SaveAndLoad(Action between)
 	{
-		// GameHost.Start destroyed the storage engine an earlier test kept; forgetting its location makes a new one
-		typeof(Storage).GetField("_location", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, StorageLocation.AUTO_DETECT);
+		GameHost.ForgetStorageEngine();
 		Storage.Execute(new StorageOperation.SimpleSaveGame());
 		GameHost.Run(0.2f);
 		between();
