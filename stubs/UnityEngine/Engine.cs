@@ -344,7 +344,6 @@ namespace UnityEngine
 			ProcessDestroys();
 			foreach (Camera cam in FindObjectsOfType(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).OrderBy(c => c.depth))
 				foreach (Component c in cam.gameObject.components.ToArray()) if (c is MonoBehaviour && Live((MonoBehaviour)c)) Send(c, "OnPostRender", null, false);
-			GUI.BeginFrame();
 			foreach (EventType type in Input.GuiEvents())
 			{
 				Event.current = new Event(type);

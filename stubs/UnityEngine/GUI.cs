@@ -170,7 +170,6 @@ namespace UnityEngine
 		static bool recording;
 		/// <summary>The controls of the last drawn screen, one a line.</summary>
 		public static IList<string> Screen { get { return lastScreen; } }
-		internal static void BeginFrame() { }
 		internal static void BeginBehaviour(MonoBehaviour b)
 		{
 			current = b;
