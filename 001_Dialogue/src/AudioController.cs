@@ -52,20 +52,22 @@ public class AudioController : MonoBehaviour, IStorable {
 	private void Init () {
 		guiClips[SoundEffect.CLICK_BUTTON] = new string[] { "button_light_2" };
 
-		for(int i = 0; i < Enum.GetValues(typeof(SoundEffect)).Length; i++) {
-			SoundEffect sound = (SoundEffect)i;
+		{
+			for(int i = 0; i < Enum.GetValues(typeof(SoundEffect)).Length; i++) {
+				SoundEffect sound = (SoundEffect)i;
 
-			if(guiClips.ContainsKey(sound)) {
-				string[] clips = guiClips[sound];
+				if(guiClips.ContainsKey(sound)) {
+					string[] clips = guiClips[sound];
 
-				foreach(string clip in clips) {
-					if(Application.isEditor && AssetController.get.GetAudioClipByName(clip) == null) {
-						Debug.LogWarning("Sound effect " + sound + ": Sound clip is missing \"" + clip + "\"");
+					foreach(string clip in clips) {
+						if(Application.isEditor && AssetController.get.GetAudioClipByName(clip) == null) {
+							Debug.LogWarning("Sound effect " + sound + ": Sound clip is missing \"" + clip + "\"");
+						}
 					}
-				}
 
-			} else {
-				guiClips[sound] = new string[0];
+				} else {
+					guiClips[sound] = new string[0];
+				}
 			}
 		}
 	}

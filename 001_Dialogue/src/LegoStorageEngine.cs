@@ -54,7 +54,7 @@ public class LegoStorageEngine : StorageEngine
 				ReadConfiguration configQuery = new ReadConfiguration();
 				yield return StartCoroutine("ExecuteQuery", new object[] { configQuery, false });
 				this.url = configQuery.url;
-				if (this.url != "") this.url += "/Info";
+				this.url += "/Info";
 				Debug.Log("Got service URL: " + this.url);
 				LocalizationController.currentLanguage = GetLanguageFromCulture(configQuery.culture);
 				Debug.Log("Got language \"" + LocalizationController.currentLanguage + "\" from culture \"" + configQuery.culture + "\"");

@@ -1074,7 +1074,7 @@ public class ShowRoom : MonoBehaviour
         headlineLabel.alignment = TextAnchor.MiddleCenter;
         headlineLabel.normal.textColor = darkRed;
         pageStyle = new GUIStyle(GUI.skin.box);
-        pageStyle.padding = new RectOffset(pageStyle.padding.left + 10, pageStyle.padding.right + 10, pageStyle.padding.top + 10, pageStyle.padding.bottom + 10);
+        pageStyle.padding.Add(new Rect(10, 10, 10, 10));
 
         GUILayout.BeginArea(Utilities.Scale(CameraController.get.screenRect, 0.95f, true));
             GUIUtilities.BeginCenter();

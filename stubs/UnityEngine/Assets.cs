@@ -89,14 +89,10 @@ namespace UnityEngine
 		public void SetColor(string name, Color c) { properties[name] = c; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetFloat(string name, float f) { properties[name] = f; }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetVector(string name, Vector4 v) { properties[name] = v; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture t) { properties[name] = t; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTextureOffset(string name, Vector2 o) { properties[name + "_Offset"] = o; }
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_Offset", Vector2.zero); }
-		public void SetMatrix(string name, Matrix4x4 m) { properties[name] = m; }
 		public void SetTextureScale(string name, Vector2 s) { properties[name + "_Scale"] = s; }
 		public Vector2 GetTextureScale(string name) { return Get(name + "_Scale", Vector2.one); }
 		public bool SetPass(int pass) { return true; }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
@@ -172,11 +171,6 @@ namespace UnityEngine
 	{
 		public Vector3 center; public float radius = 0.5f;
 		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2f); }
-	}
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center; public float radius = 0.5f, height = 2f; public int direction = 1;
-		internal override Bounds LocalBounds() { Vector3 s = Vector3.one * radius * 2f; s[direction] = Mathf.Max(height, radius * 2f); return new Bounds(center, s); }
 	}
 	public class MeshCollider : Collider
 	{
@@ -361,9 +355,7 @@ namespace UnityEngine
 		public float length = 1f, frameRate = 30f;
 		public WrapMode wrapMode;
 		public AnimationClip() { }
-		public void AddEvent(AnimationEvent e) { }
 	}
-	public sealed class AnimationEvent { public string functionName; public float time; }
 
 	public sealed class AnimationState
 	{
@@ -448,7 +440,6 @@ namespace UnityEngine
 			s.enabled = targetWeight > 0f; s.weight = targetWeight;
 		}
 		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
-		public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode mode) { Play(name); return this[name]; }
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; s.weight = 0f; } }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; s.weight = 0f; } }
 		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }

@@ -10,8 +10,6 @@ namespace UnityEngine
 {
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner; internal string methodName; internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();

@@ -475,18 +475,6 @@ namespace UnityEngine
 		public override string ToString() { return "Origin: " + origin + ", Dir: " + _direction; }
 	}
 
-	public struct Plane
-	{
-		public Vector3 normal; public float distance;
-		public Plane(Vector3 normal, Vector3 point) { this.normal = normal.normalized; distance = -Vector3.Dot(this.normal, point); }
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float d = Vector3.Dot(ray.direction, normal), n = -Vector3.Dot(ray.origin, normal) - distance;
-			if (Mathf.Approximately(d, 0f)) { enter = 0f; return false; }
-			enter = n / d; return enter > 0f;
-		}
-	}
-
 	public struct LayerMask
 	{
 		public int value;

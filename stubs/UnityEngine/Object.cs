@@ -8,7 +8,6 @@ namespace UnityEngine
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 	public enum Space { World = 0, Self = 1 }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane }
 
 	public class Object
 	{
@@ -270,13 +269,6 @@ namespace UnityEngine
 		public static GameObject FindWithTag(string tag) { GameObject[] all = FindGameObjectsWithTag(tag); return all.Length > 0 ? all[0] : null; }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Scene().FindAll(g => g.active && g.tag == tag).ToArray(); }
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject g = new GameObject(type.ToString());
-			g.AddComponent<MeshFilter>(); g.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) g.AddComponent<SphereCollider>(); else g.AddComponent<BoxCollider>();
-			return g;
-		}
 	}
 
 	public class Transform : Component, IEnumerable

@@ -40,11 +40,9 @@ namespace UnityEngine
 		public static bool isWebPlayer { get { return false; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static string absoluteURL { get { return ""; } }
-		public static string srcValue { get { return ""; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.Levels.Count > Engine.loadedLevel ? Engine.Levels[Engine.loadedLevel] : ""; } }
 		public static int levelCount { get { return Engine.Levels.Count; } }
-		public static bool isLoadingLevel { get { return Engine.pendingLevel >= 0; } }
 		public static void LoadLevel(int index)
 		{
 			if (index < 0 || index >= Engine.Levels.Count) { Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings."); return; }
@@ -81,7 +79,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(string key) { return up.Contains(Name(key)); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(Name(key)); }
 		public static bool anyKeyDown { get { return down.Count > 0 || mouseDown; } }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseDown; }
@@ -212,7 +209,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static Action<string> Output = line => Console.Error.WriteLine(line);
-		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Output("log: " + message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Output("warn: " + message); }
@@ -239,8 +235,6 @@ namespace UnityEngine
 	{
 		public static bool supportsImageEffects { get { return true; } }
 		public static bool supportsRenderTextures { get { return true; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 	}
 
 	/// <summary>Gizmos draw nothing here.</summary>

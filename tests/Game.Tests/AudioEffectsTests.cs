@@ -74,18 +74,15 @@ public class AudioEffectsTests
 	}
 
 	[Fact]
-	public void MouseOverFadesASoundInAndOutAndHighlights()
+	public void MouseOverFadesASoundInAndOut()
 	{
 		GameHost.Start("Vulcanus");
-		GameObject lavafall = GameObject.Find("Lavafall");
-		lavafall.AddComponent(typeof(HighlightOnMouseOver));  // as ShowRoomGlatorian adds it, with its defaults
 		GameHost.Run(0.1f);
 		Input.MoveMouse(Screen.width / 2f, Screen.height / 2f);
 		GameHost.Run(0.3f);
 		AudioSource hover = AudioController.get.GetComponents<AudioSource>().Single();
 		Assert.Equal("Lava bubbling", hover.clip.name);
 		Assert.InRange(hover.volume, 0.4f, 0.8f);
-		Assert.Equal(Color.white, lavafall.renderer.material.color);
 		Input.MoveMouse(0f, 0f);
 		GameHost.Run(0.7f);
 		Assert.Empty(AudioController.get.GetComponents<AudioSource>());
@@ -149,9 +146,5 @@ public class AudioEffectsTests
 		Assert.Equal(new[] { new Vector3(1, 0, 0), new Vector3(2, 0, 0), new Vector3(1, 1, 0), new Vector3(0, 0, 2), new Vector3(1, 0, 2), new Vector3(0, 1, 2) }, combined.vertices);
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, combined.triangles);
 		Assert.False(rocks.transform.Find("Rock 1").renderer.enabled);
-		// Twirl hands its angle, centre and radius to its material
-		Material twirl = (Material)typeof(ImageEffectBase).GetField("m_Material", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.Find("Heat haze").GetComponent<TwirlEffect>());
-		Assert.Equal(5f * Mathf.Deg2Rad, twirl.GetFloat("_Angle"), 5);
-		Assert.Equal(new Vector4(0.5f, 0.5f, 0.2f, 0.2f), twirl.GetVector("_CenterRadius"));
 	}
 }

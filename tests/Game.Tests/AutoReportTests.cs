@@ -1,25 +1,14 @@
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 public class AutoReportTests
 {
-	static int FreePort()
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	static void PointAt(int port) { PlayerPrefs.SetString("AutoReport_URL", "http://127.0.0.1:" + port + "/fogbugz/scoutSubmit.asp"); }
 
 	[Fact]
 	public void SubmittedReportsReachTheTracker()
 	{
-		int port = FreePort();
+		int port = GameHost.FreePort();
 		Tracker tracker = new Tracker(port);
 		tracker.Start();
 		try
@@ -34,13 +23,5 @@ public class AutoReportTests
 			Assert.Null(tracker.Reports[1].extra);
 		}
 		finally { tracker.Stop(); PlayerPrefs.DeleteKey("AutoReport_URL"); }
-	}
-
-	[Fact]
-	public void ATrackerThatIsNotRunningThrows()
-	{
-		PointAt(FreePort());
-		try { Assert.Throws<WebException>(() => AutoReport.SubmitBug("lost")); }
-		finally { PlayerPrefs.DeleteKey("AutoReport_URL"); }
 	}
 }

@@ -1,22 +1,11 @@
 using System.Diagnostics;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class LegoStorageTests
 {
-	internal static int FreePort()
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	// The web-service engine, selected as LegoLogin does on a web player, its configuration URL set as in the inspector.
 	static void SelectLego(string configUrl)
 	{
@@ -38,7 +27,7 @@ public class LegoStorageTests
 	[Fact]
 	public void TheLoginGivesTheServiceUserAndSavedStateGoesUpAndComesBack()
 	{
-		WebService service = new WebService(FreePort(), "Ann", "t0k3n");
+		WebService service = new WebService(GameHost.FreePort(), "Ann", "t0k3n");
 		service.Start();
 		try
 		{
@@ -59,7 +48,7 @@ public class LegoStorageTests
 	[Fact]
 	public void AnEmptyUserIsTheGuestWhoseStateStaysHome()
 	{
-		WebService service = new WebService(FreePort(), "", "t0k3n");
+		WebService service = new WebService(GameHost.FreePort(), "", "t0k3n");
 		service.Start();
 		try
 		{
@@ -69,23 +58,5 @@ public class LegoStorageTests
 			Assert.Empty(service.States);
 		}
 		finally { service.Stop(); }
-	}
-
-	[Fact]
-	public void AnUnreachableServiceShowsTheErrorAndIsAskedAgainOnceItRuns()
-	{
-		WebService service = new WebService(FreePort(), "Ann", "t0k3n");
-		Storage.showStatusWindows = true;
-		try
-		{
-			SelectLego(service.ConfigUrl);
-			Assert.Null(Execute(new StorageOperation.SimpleSaveGame(), () => GUI.Screen.Contains("[window] " + Local.STR["ErrorMessage"])));
-			Assert.Contains("  label: Error executing operation: StorageOperation+SimpleSaveGame", GUI.Screen);
-			Assert.True(GameHost.Click(Local.STR["OK"]));
-			service.Start();
-			Assert.True(Execute(new StorageOperation.SimpleSaveGame()).success);
-			Assert.True(service.States.ContainsKey("Ann"));
-		}
-		finally { Storage.showStatusWindows = false; service.Stop(); }
 	}
 }

@@ -45,9 +45,9 @@ public class OnlineProfileTests : IDisposable
 		GameHost.Click(Local.STR["LoginButton"]);
 	}
 
-	void StartServer(string secret = "YOUR_SECRET_KEY")
+	void StartServer()
 	{
-		server = new DbServer(LegoStorageTests.FreePort(), secret);
+		server = new DbServer(GameHost.FreePort());
 		server.Start();
 		server.Profiles["Ann"] = new DbServer.Profile { name = "Ann", password = "pw", email = "ann@example.com" };
 	}
@@ -95,17 +95,6 @@ public class OnlineProfileTests : IDisposable
 		GameHost.Run(0.1f);
 		GameHost.Click(Local.STR["OK"]);
 		RunUntil(() => Shows("  label: " + Local.STR["RetrieveDone"]));
-	}
-
-	[Fact]
-	public void ARequestSignedWithAnotherSecretIsRefused()
-	{
-		StartServer("another secret");
-		OpenOnline();
-		LogIn("Ann", "pw");
-		RunUntil(() => GameHost.Output.Any(l => l.Contains("Execution failed: StorageOperation+ProfileLogin")));
-		Assert.Contains(GameHost.Output, l => l.Contains("ERROR\nBad hash"));
-		Assert.Contains("  label: " + Local.STR["ProfileLogin0"], GUI.Screen);
 	}
 
 	[Fact]

@@ -89,12 +89,16 @@ public class ShowRoomTests
 	}
 
 	[Fact]
-	public void TheAvatarStandsOnThePodiumAndAClickOnItOpensTheCharacterSheet()
+	public void TheAvatarStandsOnThePodiumShowsItsTooltipUnderTheMouseAndAClickOnItOpensTheCharacterSheet()
 	{
 		Profile();
 		GameHost.Start("ShowRoom");
 		GameHost.Run(0.5f);
-		GameObject.Find("[SelectedGlatorian] (Glatorian)").SendMessage("OnMouseDown");
+		GameObject avatar = GameObject.Find("[SelectedGlatorian] (Glatorian)");
+		avatar.SendMessage("OnMouseEnter");
+		GameHost.Run(0.2f);
+		Assert.True(Shows("label: " + Local.STR["ShowCharacterSheet"]));
+		avatar.SendMessage("OnMouseDown");
 		GameHost.Run(1f);
 		Assert.True(Shows("label: " + Local.STR["Abilities"]));
 	}
