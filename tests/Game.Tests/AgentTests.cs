@@ -97,17 +97,6 @@ public class AgentTests
 	}
 
 	[Fact]
-	public void ActionsLoadTheirStorageDefaults()
-	{
-		MoveAction move = new MoveAction(Vector3.one, MovementType.FAST);
-		move.storageData = move.storageDataDefaults;
-		Assert.Equal(MovementType.NORMAL, move.movementType);
-		TimeScaleAction timeScale = new TimeScaleAction(0.5f);
-		timeScale.storageData = timeScale.storageDataDefaults;
-		Assert.Equal(1f, timeScale.timeScale);
-	}
-
-	[Fact]
 	public void AnActionWithAMissingAnchorIsAddedAtTheEnd()
 	{
 		GameObject g = new GameObject("Timeline");

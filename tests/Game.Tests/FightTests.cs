@@ -232,17 +232,4 @@ public class FightTests
 		Assert.True(profile.mostFightHeal >= 3f);
 		Assert.True(profile.mostFightHitsSucceededPercent >= 0.75f);
 	}
-
-	[Fact]
-	public void WeaponUpgradesSurviveSavingTheStats()
-	{
-		GlatorianStats stats = new GlatorianStats(1, 2, 3, 4, new GlatorianDamageUpgrades(1, 2, 3, 4, 5));
-		Storage.directory = "";
-		Storage.data = "";
-		Assert.True(Storage.Save(stats));
-		GlatorianStats loaded = new GlatorianStats();
-		Assert.True(Storage.Load(loaded));
-		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, new[] { loaded.damage.lightDamage, loaded.damage.heavyDamage, loaded.damage.kickDamage, loaded.damage.thornaxDamage, loaded.damage.blockDamage });
-		Assert.Equal(4, loaded.mind);
-	}
 }

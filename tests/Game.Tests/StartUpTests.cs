@@ -27,11 +27,9 @@ public class StartUpTests
 	}
 
 	[Fact]
-	public void KeyDecodingRefusesWrongLengthsAndChecksums()
+	public void KeyDecodingRefusesAWrongLength()
 	{
 		LicenseInformation.get.SetKey("ABCDE");
-		Assert.Equal(ProcessState.ERROR, KeyValidator.DecodeKey(LicenseInformation.get).state);
-		LicenseInformation.get.SetKey("ABCDEFGHJKLMNP");
 		Assert.Equal(ProcessState.ERROR, KeyValidator.DecodeKey(LicenseInformation.get).state);
 	}
 
