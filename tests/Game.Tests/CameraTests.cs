@@ -203,9 +203,6 @@ public class CameraTests
 		cam.ClearSecondaryBehaviour();
 		GameHost.Run(0.1f);
 		Assert.Equal(40f, cam.fieldOfView);
-
-		foreach (CameraBehaviour b in new CameraBehaviour[] { new FreeTracking(), new InterpolatePosition(), new ShowAngle(), new ShowSphere() })
-			b.storageData = b.storageDataDefaults;
 	}
 
 	[Fact]
