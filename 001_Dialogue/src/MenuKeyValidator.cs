@@ -72,6 +72,7 @@ public static class KeyValidator
 			// set license information
 			license.SetProduct( decodedKey.Substring( 0, 3 ) );
 			license.SetExpiration( decodedKey.Substring( 3, 6 ) );
+			license.GetExpirationDate(); // a date that cannot be read throws here, so the catch refuses the key
 			license.SetFlags( decodedKey.Substring( 9, 2 ) );
 			status.SetStatus( ProcessState.SUCCESS, "Hello mr. Cracker :)" );
 		}

@@ -141,6 +141,13 @@ static class Program
 				if (!(p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string) || p.PropertyType == typeof(Vector3))) continue;
 				try { Console.WriteLine("    " + p.Name + " = " + p.GetValue(c)); } catch (Exception) { }
 			}
+			// and its own private plain-valued fields (a colour, a timer …), as the debug view lists them
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				if (f.DeclaringType.Assembly == typeof(Component).Assembly || f.Name.StartsWith("<")) continue;
+				if (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string) || f.FieldType == typeof(Vector3) || f.FieldType == typeof(Color))
+					Console.WriteLine("    " + f.Name + " = " + f.GetValue(c));
+			}
 		}
 	}
 }

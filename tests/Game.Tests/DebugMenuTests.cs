@@ -37,6 +37,18 @@ public class DebugMenuTests
 	}
 
 	[Fact]
+	public void AtTheLicencePromptTheCodeAndCtrlZeroOpenNoMenu()
+	{
+		GameHost.Start("License");
+		GameHost.Run(0.1f);
+		foreach (char c in "placeholder") Press(c.ToString());
+		CtrlZero();
+		Assert.False(DebugMenu.exist);
+		Assert.False(GameHost.Click("Scene"));
+		Assert.Equal(new[] { "== Level License ==" }, GameHost.Output.Where(l => l.StartsWith("== Level ")));
+	}
+
+	[Fact]
 	public void TheCodeAndCtrlZeroOpenTheMenuAndAStateButtonSendsItsSignal()
 	{
 		OpenAt("RandomTest");
@@ -84,6 +96,7 @@ public class DebugMenuTests
 		GameHost.Run(0.2f);
 		Assert.Contains("== Level GUITest ==", GameHost.Output);
 		Assert.True(DebugMenu.get.isOpen);
+		Assert.Single(Object.FindObjectsOfType(typeof(DebugMenu)));
 	}
 
 	[Fact]

@@ -23,6 +23,11 @@ public class StartUpTests
 		Assert.Contains("  label: " + Local.STR["LicenseInvalid"] + ".", GUI.Screen);
 		Assert.True(GameHost.Click("OK"));
 		Assert.Contains("  [field 1] ABCDE-FGHJK-LMNP", GUI.Screen);
+		// checksum and product pass, the date cannot be read
+		GUI.Type(1, "ZZZZZ-ZZZZZ-ZZZZ");
+		GameHost.Run(0.2f);
+		Assert.True(GameHost.Click("OK"));
+		Assert.Contains("  label: " + Local.STR["LicenseInvalid"] + ".", GUI.Screen);
 		Assert.DoesNotContain("== Level LanguageSelect ==", GameHost.Output);
 	}
 
