@@ -67,7 +67,7 @@ public partial class Agent : Timeline, IStorable
     public Scene scene;
     public Vector3 scale = Vector3.one;
     public string defaultAnimation;
-    protected float rotationSpeed;
+    protected float rotationSpeed = 360f;
 
     protected Transform _puppet;
     public Transform puppet

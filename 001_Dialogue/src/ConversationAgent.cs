@@ -265,7 +265,6 @@ public class ConversationAgent : Agent
 
 	protected void ShowNextCameraAngle()
 	{
-		if (this.cameraAngles.Length == 0) return;
 		ConversationCameraAngle camA = this.cameraAngles[0];
 		int totalTopics = 0;
 

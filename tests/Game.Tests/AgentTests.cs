@@ -35,8 +35,11 @@ public class AgentTests
 		Assert.True(InfoController.get.IsVariableSet("AckarGreeted"));
 		Assert.False(GameObject.Find("Banner").renderer.enabled);
 		Assert.False(Utilities.FindTransformByName(ackar.puppet, "Sword").gameObject.active);
+		// The rotate action turned the puppet, not only the agent, to the point it looks at
+		Assert.True(Vector3.Angle(new Vector3(-4, 0, -6), ackar.puppet.forward) < 1f, ackar.puppet.forward.ToString());
 		// The last action starts the player's state: it walks to Ackar's talk position
 		Assert.Equal(((ConversationAgent)ackar).GetTalkPosition(), Player.get.position);
+		Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error:"));
 		Assert.True(GameHost.Click("OK"));
 		GameHost.Run(1f);
 		Assert.Empty(GUI.Screen);

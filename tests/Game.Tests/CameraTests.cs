@@ -127,43 +127,20 @@ public class CameraTests
 		finally { Screen.SetResolution(1024, 768, false); }
 	}
 
-	static CameraArea MakeArea(string name, Vector3 center, float size, Vector3 handle1, Vector3 handle2, Vector3 offset, float fov)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = center;
-		((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = Vector3.one * size;
-		CameraArea area = (CameraArea)go.AddComponent(typeof(CameraArea));
-		area.camera1 = MakeHandle(handle1, offset, fov);
-		area.camera2 = MakeHandle(handle2, offset, fov);
-		return area;
-	}
-
-	static CameraAreaHandle MakeHandle(Vector3 at, Vector3 offset, float fov)
-	{
-		CameraAreaHandle h = (CameraAreaHandle)new GameObject("Handle").AddComponent(typeof(CameraAreaHandle));
-		h.transform.position = at;
-		h.offset = offset;
-		h.fov = fov;
-		return h;
-	}
-
 	[Fact]
-	public void AnAreaSwitchesTheCameraWhenThePlayerEntersAndBackWhenItLeaves()
+	public void ThePlayerWalkingIntoTheLevelsCameraAreaMovesTheCameraBetweenItsHandles()
 	{
-		CameraController cam = Level();
-		MakeArea("Hall", Vector3.zero, 20f, new Vector3(-10, 5, -10), new Vector3(10, 5, -10), new Vector3(0, -5, 10), 45f);
-		MakeArea("Niche", new Vector3(5, 0, 0), 4f, new Vector3(5, 8, 0), new Vector3(5, 8, 0), Vector3.zero, 30f);
-		Player player = MakePlayer(Vector3.zero);
-		Near(new Vector3(0, 5, -10), cam.position);
+		GameHost.Start("VulcDwelling");
+		GameHost.Run(0.5f);
+		CameraController cam = CameraController.get;
+		Near(new Vector3(0, 20, 0), cam.position);
 
-		Walk(player, new Vector3(5, 0, 0));
-		Near(new Vector3(5, 8, 0), cam.position);
-		Assert.Equal(30f, cam.fieldOfView);
-
-		Walk(player, new Vector3(-5, 0, 0));
-		Near(new Vector3(-5, 5, -10), cam.position);
-		Assert.Equal(45f, cam.fieldOfView);		// the areas stay entered: the next level must not meet them destroyed
-		CameraArea.enteredAreas.Clear();
+		Player.get.MoveTo(new Vector3(-3, 0, 4));
+		GameHost.Run(9f);
+		// the handles stand at (-3, 16, -1) and (-3, 15, 1.5) over (-3, 0, -2) and (-3, 0, 5): the player is 6/7 of the way
+		Near(new Vector3(-3, 16f - 6f / 7f, -1f + 2.5f * 6f / 7f), cam.position);
+		Near(Vector3.down, cam.forward);
+		Assert.Equal(45f, cam.fieldOfView);
 	}
 
 	[Fact]

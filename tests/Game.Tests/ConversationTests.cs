@@ -19,7 +19,6 @@ public class ConversationTests
 	/// <summary>Starts ConversationTest and clicks Ackar, whose click signal has the player talk to him.</summary>
 	static ConversationAgent StartTalking(List<string> signals)
 	{
-		CameraArea.enteredAreas.Clear(); // the camera tests leave the areas they entered in this static list
 		GameHost.Start("ConversationTest");
 		InfoController.get.Clear();
 		GameHost.Run(0.5f);
@@ -79,7 +78,6 @@ public class ConversationTests
 	{
 		List<string> signals = new List<string>();
 		ConversationAgent ackar = StartTalking(signals);
-		ackar.cameraAngles = new ConversationCameraAngle[0];
 		GameHost.Click("topic_arena");
 		Assert.True(InfoController.get.IsVariableSet("AckarAskedArena"));
 		Assert.Equal(1, ackar.GetLayer("arena"));

@@ -29,6 +29,7 @@ static class GameHost
 	public static void Start(string level)
 	{
 		Engine.Reset();
+		CameraArea.enteredAreas.Clear(); // a fresh start: the game's static list would otherwise keep the areas entered in the last test
 		Output.Clear();
 		Engine.LoadLevelNow(Engine.Levels.IndexOf(level));
 	}

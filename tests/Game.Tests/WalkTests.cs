@@ -66,7 +66,7 @@ public class WalkTests
 	}
 
 	[Fact]
-	public void AClickOnATalkerWalksToItsTalkPositionAndAClickTriggerFires()
+	public void AClickOnATalkerWalksToItsTalkPositionAndOpensItsConversationAndAClickTriggerFires()
 	{
 		StartDwelling();
 		Agent berix = GameObject.Find("Berix").GetComponent<Agent>();
@@ -74,6 +74,9 @@ public class WalkTests
 		Assert.Contains("[texture] Talk", GameHost.Output);
 		GameHost.Run(7f);
 		Assert.Equal(((ConversationAgent)berix).GetTalkPosition(), Player.get.position);
+		Assert.Contains(GUI.Screen, l => l.Trim() == "label: Welcome to the camp, traveller. I am Berix.");
+		Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error:"));
+		Assert.True(GameHost.Click("Cross"));
 
 		MouseOn(new Vector3(-3, 2, 5.5f));
 		Assert.Contains("[texture] ChangeScene", GameHost.Output);
