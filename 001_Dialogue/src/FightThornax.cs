@@ -35,7 +35,7 @@ public class FightThornax : MonoBehaviour
 
         if (!isBehindDefender && shooter != null)
         {
-            if (FightController.get.distanceBetweenGlatorians + 1f < (cachedTransform.position - shooter.transform.position).magnitude)
+            if (FightController.get.distanceBetweenGlatorians + 1f < (cachedTransform.position - shooter.position).magnitude)
             {
                 Glatorian defender = (shooter == FightController.get.player1) ? FightController.get.player2 : FightController.get.player1;
                 defender.fightStats.dodges++;

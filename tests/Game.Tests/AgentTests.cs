@@ -6,16 +6,16 @@ public class AgentTests
 {
 	static Agent Agent(string name) { return GameObject.Find(name).GetComponent<Agent>(); }
 
-	static void StartVulcanus()
+	static void StartEntrance()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		GameHost.Run(0.5f);
 	}
 
 	[Fact]
 	public void ALeverSignalRunsTheStateActionsInOrder()
 	{
-		StartVulcanus();
+		StartEntrance();
 		Agent ackar = Agent("Ackar");
 		GameObject.Find("Lever").SendMessage("OnMouseDown");
 		float start = Time.time, reached = -1f, teleported = -1f, notified = -1f;
@@ -45,7 +45,7 @@ public class AgentTests
 	[Fact]
 	public void AQueuedMoveReachesItsTarget()
 	{
-		StartVulcanus();
+		StartEntrance();
 		Player.get.MoveTo(new Vector3(3, 0, 1));
 		GameHost.Run(4f);
 		Assert.Equal(new Vector3(3, 0, 1), Player.get.position);
@@ -55,7 +55,7 @@ public class AgentTests
 	[Fact]
 	public void WaitForSignalWaitsForItsOwnSignal()
 	{
-		StartVulcanus();
+		StartEntrance();
 		Agent guard = Agent("Guard");
 		guard.AddAction(new WaitForSignalAction("Go"));
 		guard.AddAction(new TeleportAction(new Vector3(1, 0, 1)));
@@ -71,12 +71,12 @@ public class AgentTests
 	[Fact]
 	public void AStateChangeClearsTheQueue()
 	{
-		StartVulcanus();
+		StartEntrance();
 		Agent ackar = Agent("Ackar");
 		GameController.get.SendSignal("s_AckarGreets");
 		GameHost.Run(1f);
 		Assert.NotEqual(Vector3.zero, ackar.position);
-		GameController.get.SendSignal("s__VulcanusLoad");
+		GameController.get.SendSignal("s__EntranceLoad");
 		GameHost.Run(3f);
 		Assert.Equal(Vector3.zero, ackar.position);
 	}
@@ -84,7 +84,7 @@ public class AgentTests
 	[Fact]
 	public void LipSyncPlaysAMouthClipForEachLetter()
 	{
-		StartVulcanus();
+		StartEntrance();
 		AnimationController face = Agent("Ackar").puppet.GetComponentInChildren<AnimationController>();
 		face.Speak("mao");
 		var seen = new System.Collections.Generic.List<string> { face.GetRunningAnimation(Layer.MOUTH) };
@@ -122,9 +122,9 @@ public class AgentTests
 	[Fact]
 	public void AnAgentAddedAtRunTimeGetsAFullSizePuppet()
 	{
-		StartVulcanus();
+		StartEntrance();
 		Agent agent = new GameObject("Newcomer").AddComponent<Agent>();
-		agent.scene = Scene.Vulcanus;
+		agent.scene = Scene.Entrance;
 		GameHost.Run(0.1f);
 		agent.visible = true;
 		Assert.Equal(Vector3.one, agent.puppet.localScale);

@@ -41,7 +41,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void EveryGuiSoundEffectPlaysWithoutAnError()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		foreach (SoundEffect sound in Enum.GetValues(typeof(SoundEffect))) AudioController.get.Play(sound);
 		GameHost.Run(0.1f);
 		Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error"));
@@ -51,7 +51,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void ZoneVolumesMultiplyByTheEnvironmentalVolumeOfTheProfileAndSourcesLeaveTheMasterVolumeToTheListener()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		AudioController.get.storageData = AudioController.get.storageDataDefaults;  // a new profile
 		GameHost.Run(1f);
 		AudioSource ambient = Source(GameObject.Find("Lava zone"), "Lava bubbling");
@@ -76,7 +76,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void MouseOverFadesASoundInAndOutAndHighlights()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		GameObject lavafall = GameObject.Find("Lavafall");
 		lavafall.AddComponent(typeof(HighlightOnMouseOver));  // as ShowRoomGlatorian adds it, with its defaults
 		GameHost.Run(0.1f);
@@ -94,7 +94,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void EffectsPlayTintedAndStopOrEndAndAreDestroyed()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		Transform left = new GameObject("Left").transform, right = new GameObject("Right").transform;
 		right.position = new Vector3(3f, 0f, 0f);
 		EffectController.get.PlayEffect("WeaponIdleFX", left, Color.red);
@@ -119,7 +119,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void TextureAnimationStepsThroughItsTilesInOrderAndScrollingStaysFinite()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		GameHost.Run(0.02f);
 		Material fall = GameObject.Find("Lavafall").renderer.sharedMaterial, lava = GameObject.Find("Lava").renderer.sharedMaterial;
 		List<int> tiles = new List<int>();
@@ -138,7 +138,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void SceneEffectsComputeTheirNumbers()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		GameHost.Run(0.1f);
 		// ColorRandomizer: each crystal gets one of the group's colours, none twice
 		Color[] colours = GameObject.Find("Crystals").GetComponentsInChildren<Renderer>().Select(r => r.material.color).ToArray();

@@ -17,16 +17,21 @@ public class FightTests
 		InfoController.get.player1 = new GlatorianInfo();	// Skrall
 		InfoController.get.player2 = new GlatorianInfo();
 		InfoController.get.player2.id = GlatorianID.Malum;
-		if (!PlayerProfileController.get.SetCurrentProfile("Fighter"))
-		{
-			PlayerProfileController.get.AddProfile(new PlayerProfile("Fighter"));
-			PlayerProfileController.get.SetCurrentProfile("Fighter");
-		}
+		UseFighterProfile();
 		Random.seed = 7;
 		GameHost.ForgetStorageEngine();
 		GameHost.Start("FightArena");
 		Object.FindObjectOfType<GlatorianFightAI>().enabled = ai;
 		GameHost.Run(3.5f);
+	}
+
+	static void UseFighterProfile()
+	{
+		if (!PlayerProfileController.get.SetCurrentProfile("Fighter"))
+		{
+			PlayerProfileController.get.AddProfile(new PlayerProfile("Fighter"));
+			PlayerProfileController.get.SetCurrentProfile("Fighter");
+		}
 	}
 
 	static void Tap(string key) { Input.KeyDown(key); GameHost.Run(0.02f); Input.KeyUp(key); GameHost.Run(0.04f); }
@@ -49,8 +54,10 @@ public class FightTests
 		Assert.True(fc.playing);
 		Place(2f);
 		Tap("z");	// a tap of Offensive: a light attack, 4 + 0.5 * strength 10
+		Assert.NotNull(Utilities.FindTransformByName(fc.player1.puppet, "Effect_MotionTrail_LightAttack_Loc").Find("WeaponTrail_Light"));
 		GameHost.Run(0.6f);
 		Assert.Equal(121f, fc.player2.health);
+		Assert.NotNull(Utilities.FindTransformByName(fc.player1.puppet, "Effect_LightImpact_Loc").Find("LightImpact"));
 		Assert.True(Shown("label: First strike!"));
 		FightAnnouncement announcement = fc.GetComponents<FightAnnouncement>()[0];
 		Assert.True(((Color)typeof(FightAnnouncement).GetField("smallColor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(announcement)).a > 0f);
@@ -70,6 +77,36 @@ public class FightTests
 		GameHost.Click("Exit");
 		GameHost.Run(1.5f);
 		Assert.Contains("== Level ShowRoom ==", GameHost.Output);
+		Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error"));	// the end screen has faded before the showroom loads
+	}
+
+	[Fact]
+	public void ATowerFightSentToEachArenaFightsAndHardPlaysTheFastClips()
+	{
+		foreach (string arena in Globals.fightArenaScenes)
+		{
+			UseFighterProfile();
+			InfoController.get.gameMode = InfoController.GameMode.ONE_PLAYER_TOWER;
+			InfoController.get.fightTutorialShown = true;
+			InfoController.get.fightDifficulty = InfoController.Difficulty.HARD;
+			GlatorianAvatarInfo avatar = profile.avatar;
+			avatar.towerLevel = System.Array.FindIndex(InfoController.get.towers.GetTower(avatar.id).levels, l => l.scene.ToString() == arena);
+			GameHost.Start("VulcShowroom");
+			GameHost.Run(0.5f);
+			GameController.get.SendSignal("ExitClickedVulcanus");
+			GameHost.Run(1.2f);
+			GameHost.Click("Challenge");
+			GameHost.Run(1.5f);
+			Assert.Equal("== Level " + arena + " ==", GameHost.Output.Last(l => l.StartsWith("== Level")));
+			Object.FindObjectOfType<GlatorianFightAI>().enabled = false;
+			GameHost.Run(3.5f);
+			Assert.True(fc.playing);
+			fc.LightAttack(fc.player2);
+			Assert.True(fc.player2.puppet.GetComponentInChildren<AnimationController>().IsPlaying("LightAttack_Fast"));
+			Tap("escape");
+			Assert.True(fc.paused);
+			Tap("escape");
+		}
 	}
 
 	[Fact]
@@ -143,9 +180,11 @@ public class FightTests
 		GameHost.Run(14.5f);
 		Assert.True(p1.isThornaxFullyCharged);
 		Place(3f);	// short range: half damage
+		p1.position += Vector3.right * 3f; p2.position += Vector3.right * 3f;	// away from the arena's centre
 		fc.ThornaxAttack(p1);
 		GameHost.Run(1.2f);
 		Assert.Equal(107.5f, p2.health);
+		Assert.Equal(0, p2.fightStats.dodges);	// hit, so not dodged
 	}
 
 	[Fact]
