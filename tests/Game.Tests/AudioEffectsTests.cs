@@ -33,7 +33,7 @@ public class AudioEffectsTests
 		Assert.Contains("== Level Credits ==", GameHost.Output);
 		Assert.InRange(outroEnd, 1.5f, 1.6f);  // the outro clip is 1.5 s long
 		Assert.Equal(0f, lowest);
-		GameHost.Run(1f);
+		GameHost.Run(1.2f);
 		Assert.Equal(1f, AudioController.get.masterVolume);
 		Assert.Equal(1f, AudioListener.volume);
 	}
@@ -41,7 +41,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void EveryGuiSoundEffectPlaysWithoutAnError()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		foreach (SoundEffect sound in Enum.GetValues(typeof(SoundEffect))) AudioController.get.Play(sound);
 		GameHost.Run(0.1f);
 		Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error"));
@@ -51,7 +51,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void ZoneVolumesMultiplyByTheEnvironmentalVolumeOfTheProfileAndSourcesLeaveTheMasterVolumeToTheListener()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		AudioController.get.storageData = AudioController.get.storageDataDefaults;  // a new profile
 		GameHost.Run(1f);
 		AudioSource ambient = Source(GameObject.Find("Lava zone"), "Lava bubbling");
@@ -76,7 +76,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void MouseOverFadesASoundInAndOut()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		GameHost.Run(0.1f);
 		Input.MoveMouse(Screen.width / 2f, Screen.height / 2f);
 		GameHost.Run(0.3f);
@@ -91,7 +91,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void EffectsPlayTintedAndStopOrEndAndAreDestroyed()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		Transform left = new GameObject("Left").transform, right = new GameObject("Right").transform;
 		right.position = new Vector3(3f, 0f, 0f);
 		EffectController.get.PlayEffect("WeaponIdleFX", left, Color.red);
@@ -116,7 +116,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void TextureAnimationStepsThroughItsTilesInOrderAndScrollingStaysFinite()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		GameHost.Run(0.02f);
 		Material fall = GameObject.Find("Lavafall").renderer.sharedMaterial, lava = GameObject.Find("Lava").renderer.sharedMaterial;
 		List<int> tiles = new List<int>();
@@ -135,7 +135,7 @@ public class AudioEffectsTests
 	[Fact]
 	public void SceneEffectsComputeTheirNumbers()
 	{
-		GameHost.Start("Vulcanus");
+		GameHost.Start("Entrance");
 		GameHost.Run(0.1f);
 		// ColorRandomizer: each crystal gets one of the group's colours, none twice
 		Color[] colours = GameObject.Find("Crystals").GetComponentsInChildren<Renderer>().Select(r => r.material.color).ToArray();

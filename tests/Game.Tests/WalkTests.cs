@@ -81,7 +81,7 @@ public class WalkTests
 		MouseOn(new Vector3(-3, 2, 5.5f));
 		Assert.Contains("[texture] ChangeScene", GameHost.Output);
 		GameHost.Run(2f);
-		Assert.Contains("== Level Vulcanus ==", GameHost.Output);
+		Assert.Contains("== Level Entrance ==", GameHost.Output);
 	}
 
 	[Fact]
