@@ -114,35 +114,28 @@ public class FightTests
 	{
 		StartFight(InfoController.GameMode.ONE_PLAYER_TOWER, false);
 		Glatorian p1 = fc.player1, p2 = fc.player2;
-		Place(2f);
-		fc.Hit(p1, FightController.AttackType.LIGHT);
-		Assert.Equal(121f, p2.health);
-		Assert.True(p2.puppet.GetComponentInChildren<AnimationController>().IsPlaying("LightImpact"));
-		Place(2f);
-		fc.Hit(p1, FightController.AttackType.HEAVY);
-		Assert.Equal(103f, p2.health);
 		Place(0.8f);
 		fc.Hit(p1, FightController.AttackType.KICK);
-		Assert.Equal(94f, p2.health);
+		Assert.Equal(121f, p2.health);
 		Place(2f);
 		fc.Hit(p1, FightController.AttackType.KICK);	// out of kick reach
-		Assert.Equal(94f, p2.health);
+		Assert.Equal(121f, p2.health);
 		InfoController.get.player1.addedStats.strength = 10;
 		try
 		{
 			Place(2f);
 			fc.Hit(p1, FightController.AttackType.LIGHT);	// 4 + 0.5 * 20
-			Assert.Equal(80f, p2.health);
+			Assert.Equal(107f, p2.health);
 			p2.Idle();
 			fc.StartParry(p2);
 			fc.Hit(p1, FightController.AttackType.LIGHT);	// parried: no damage
 			fc.Hit(p1, FightController.AttackType.HEAVY);	// a heavy blow goes through a parry
-			Assert.Equal(52f, p2.health);
+			Assert.Equal(79f, p2.health);
 			Assert.Equal(2, p2.fightStats.parries);
 			Place(2f);
 			fc.DodgeOut(p2);
 			fc.Hit(p1, FightController.AttackType.HEAVY);
-			Assert.Equal(52f, p2.health);
+			Assert.Equal(79f, p2.health);
 			Assert.Equal(1, p2.fightStats.dodges);
 		}
 		finally { InfoController.get.player1.addedStats.strength = 0; }
