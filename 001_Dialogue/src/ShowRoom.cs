@@ -179,6 +179,7 @@ public class ShowRoom : MonoBehaviour
         switch (message) {
             case "GlatorianSelected":
                 if (!GUIController.get.waitingForUser && !LevelLoader.get.isLoading) {
+                    selectedGlatorian.info.id = PlayerProfileController.get.currentProfile.avatar.id;
                     selectedGlatorian.templateID = (TemplateID) PlayerProfileController.get.currentProfile.avatar.id;
                 }
                 break;

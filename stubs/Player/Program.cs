@@ -75,11 +75,18 @@ static class Program
 		switch (parts[0])
 		{
 			case "click":
-				if (!GUI.Click(arg)) Console.Error.WriteLine("host: nothing on screen to click named " + arg);
+				// click #N TEXT: the N-th control of that text
+				int nth = 0;
+				if (arg.StartsWith("#") && arg.IndexOf(' ') > 1 && int.TryParse(arg.Substring(1, arg.IndexOf(' ') - 1), out nth)) arg = arg.Substring(arg.IndexOf(' ') + 1);
+				if (!GUI.Click(arg, nth)) Console.Error.WriteLine("host: nothing on screen to click named " + arg);
 				break;
 			case "type":
 				string[] t = arg.Split(new[] { ' ' }, 2);
 				GUI.Type(int.Parse(t[0]), t.Length > 1 ? t[1] : "");
+				break;
+			case "slide":
+				string[] v = arg.Split(' ');
+				GUI.Slide(int.Parse(v[0]), float.Parse(v[1], CultureInfo.InvariantCulture));
 				break;
 			case "key":
 				Input.KeyDown(arg);

@@ -2,6 +2,7 @@
 // (indented by window and area); the host prints the screen when it changes and answers clicks and typing through it.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine
@@ -26,6 +27,8 @@ namespace UnityEngine
 		public GUIContent(string text, Texture image, string tooltip) { this.text = text; this.image = image; this.tooltip = tooltip; }
 		public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
 		internal string Shown { get { return !string.IsNullOrEmpty(text) ? text : image != null ? image.name : ""; } }
+		// as the screen prints it: text or picture, then the tooltip
+		internal string Printed { get { return GUI.Printed(Shown + (string.IsNullOrEmpty(tooltip) ? "" : " | " + tooltip)); } }
 	}
 
 	[Serializable]
@@ -163,10 +166,15 @@ namespace UnityEngine
 		/// <summary>Host: where a changed screen is printed.</summary>
 		public static Action<IList<string>> ScreenChanged = lines => { foreach (string l in lines) Console.WriteLine(l); };
 		static List<string> lines = new List<string>(), lastScreen = new List<string>();
-		static List<bool> inWindow = new List<bool>(), lastInWindow = new List<bool>();
-		static int indent, fieldCount, windowDepth, pendingSkip;
-		static string pendingClick;
+		// the clickable controls of the screen being drawn and of the last one, each with whether it lies in a window
+		static List<KeyValuePair<GUIContent, bool>> controls = new List<KeyValuePair<GUIContent, bool>>(), lastControls = new List<KeyValuePair<GUIContent, bool>>();
+		static int indent, fieldCount, sliderCount, windowDepth;
+		static string clickText;
+		static bool clickExact, clickWindow;
+		static int clickNth, clickSeen, clickHot;
+		static Event pass;
 		static int pendingField = -1; static string pendingText;
+		static int pendingSlider = -1; static float pendingValue;
 		static bool recording;
 		/// <summary>The controls of the last drawn screen, one a line.</summary>
 		public static IList<string> Screen { get { return lastScreen; } }
@@ -174,58 +182,86 @@ namespace UnityEngine
 		{
 			current = b;
 			GUI.matrix = Matrix4x4.identity; color = backgroundColor = contentColor = Color.white; enabled = true;
-			if (Event.current.type == EventType.Repaint && !recording) { recording = true; lines = new List<string>(); inWindow = new List<bool>(); indent = 0; fieldCount = 0; }
+			if (Event.current != pass) { pass = Event.current; clickSeen = 0; sliderCount = 0; }
+			if (Event.current.type == EventType.Repaint && !recording) { recording = true; lines = new List<string>(); controls = new List<KeyValuePair<GUIContent, bool>>(); indent = 0; fieldCount = 0; }
 		}
 		internal static void EndFrame()
 		{
+			clickText = null; pendingSlider = -1;
 			if (recording)
 			{
 				recording = false;
-				pendingClick = null; pendingField = -1;
-				lastInWindow = inWindow;
+				pendingField = -1;
+				lastControls = controls;
 				if (!lines.SequenceEqual(lastScreen)) { lastScreen = lines; ScreenChanged(lines); }
 			}
-			else if (lastScreen.Count > 0) { lastScreen = new List<string>(); lastInWindow = new List<bool>(); ScreenChanged(lastScreen); }
+			else if (lastScreen.Count > 0) { lastScreen = new List<string>(); lastControls = new List<KeyValuePair<GUIContent, bool>>(); ScreenChanged(lastScreen); }
 			current = null;
 		}
-		/// <summary>Host: the next pass answers true for the first control whose text is TEXT (exactly, else the first that contains it), one in a window first.</summary>
-		public static bool Click(string text)
+		/// <summary>Engine: the next frame brings a mouse press (MouseDown and MouseUp) for a click or a slider.</summary>
+		internal static bool InputPending { get { return clickText != null || pendingSlider > 0; } }
+		/// <summary>Host: in the next frame's MouseDown/MouseUp events, the control whose text or tooltip is TEXT (exactly, else
+		/// whose printed text contains it) takes the click: the nth of them as printed (1-based), or with nth 0 the first that
+		/// takes input, one in a window first.</summary>
+		public static bool Click(string text, int nth = 0)
 		{
-			string target = null;
-			foreach (string l in lastScreen) { string t = ClickableText(l); if (t != null && t == text) { target = t; break; } }
-			if (target == null) foreach (string l in lastScreen) { string t = ClickableText(l); if (t != null && t.Contains(text)) { target = t; break; } }
-			pendingClick = target;
-			// a window is drawn over the rest of the screen: of several controls with this text, the first in a window takes the click
-			pendingSkip = 0;
-			for (int i = 0, n = 0; target != null && i < lastScreen.Count; i++)
-				if (ClickableText(lastScreen[i]) == target) { if (i < lastInWindow.Count && lastInWindow[i]) { pendingSkip = n; break; } n++; }
-			return target != null;
-		}
-		static string ClickableText(string line)
-		{
-			line = line.TrimStart();
-			foreach (string prefix in new[] { "[button] ", "[toggle x] ", "[toggle  ] " }) if (line.StartsWith(prefix)) return line.Substring(prefix.Length);
-			return null;
-		}
-		/// <summary>Host: the n-th text field (1-based) of the next pass gets TEXT.</summary>
-		public static void Type(int n, string text) { pendingField = n; pendingText = text; }
-
-		static void Record(string line) { if (recording && Event.current != null && Event.current.type == EventType.Repaint) { lines.Add(new string(' ', indent * 2) + line.Replace("\n", " / ")); inWindow.Add(windowDepth > 0); } }
-		internal static void Indent(int d) { indent = Math.Max(0, indent + d); }
-		static bool Answer(string shown)
-		{
-			if (!recording || Event.current.type != EventType.Repaint || pendingClick == null || shown != pendingClick) return false;
-			if (pendingSkip > 0) { pendingSkip--; return false; }
-			if (!enabled) return false;
-			pendingClick = null;
+			clickExact = lastControls.Any(c => Matches(c.Key, text, true));
+			List<KeyValuePair<GUIContent, bool>> found = lastControls.Where(c => Matches(c.Key, text, clickExact)).ToList();
+			if (found.Count < Math.Max(nth, 1)) return false;
+			clickText = text; clickNth = nth; clickHot = 0;
+			// windows lie over the rest of the screen
+			clickWindow = found.Any(c => c.Value);
 			return true;
 		}
-		internal static bool DoButton(GUIContent c) { Record("[button] " + c.Shown); bool r = Answer(c.Shown); if (r) changed = true; return r; }
+		static bool Matches(GUIContent c, string text, bool exact)
+		{
+			return exact ? c.Printed == text || Printed(c.Shown) == text || c.tooltip == text : c.Printed.Contains(text);
+		}
+		internal static string Printed(string text) { return text.Replace("\n", " / "); }
+		/// <summary>Host: the n-th text field (1-based) of the next pass gets TEXT.</summary>
+		public static void Type(int n, string text) { pendingField = n; pendingText = text; }
+		/// <summary>Host: the n-th slider (1-based) is moved to VALUE in the next frame's MouseDown event.</summary>
+		public static void Slide(int n, float value) { pendingSlider = n; pendingValue = value; }
+
+		static void Record(string line) { if (recording && Event.current != null && Event.current.type == EventType.Repaint) lines.Add(new string(' ', indent * 2) + Printed(line)); }
+		internal static void Indent(int d) { indent = Math.Max(0, indent + d); }
+		// as the engine does: the control hit takes the MouseDown and answers at the MouseUp; the game may have turned
+		// either event into Ignore (GUIController keeps input from windows under the top one)
+		static bool Answer(GUIContent c)
+		{
+			if (recording && Event.current.type == EventType.Repaint) controls.Add(new KeyValuePair<GUIContent, bool>(new GUIContent(c), windowDepth > 0));
+			if (clickText == null || !Matches(c, clickText, clickExact)) return false;
+			clickSeen++;
+			if (!enabled) return false;
+			if (Event.current.type == EventType.MouseDown && clickHot == 0 && (clickNth > 0 ? clickSeen == clickNth : !clickWindow || windowDepth > 0))
+			{
+				clickHot = clickSeen;
+				Event.current.Use();
+			}
+			else if (Event.current.type == EventType.MouseUp && clickSeen == clickHot)
+			{
+				clickText = null;
+				Event.current.Use();
+				return true;
+			}
+			return false;
+		}
+		internal static bool DoButton(GUIContent c) { Record("[button] " + c.Printed); bool r = Answer(c); if (r) changed = true; return r; }
 		internal static bool DoToggle(bool value, GUIContent c)
 		{
-			Record((value ? "[toggle x] " : "[toggle  ] ") + c.Shown);
-			if (Answer(c.Shown)) { changed = true; return !value; }
+			Record((value ? "[toggle x] " : "[toggle  ] ") + c.Printed);
+			if (Answer(c)) { changed = true; return !value; }
 			return value;
+		}
+		internal static float DoSlider(float value, float left, float right)
+		{
+			sliderCount++;
+			Record("[slider " + sliderCount + "] " + value.ToString(CultureInfo.InvariantCulture) + " (" + left.ToString(CultureInfo.InvariantCulture) + ".." + right.ToString(CultureInfo.InvariantCulture) + ")");
+			if (pendingSlider != sliderCount || Event.current.type != EventType.MouseDown || !enabled) return value;
+			pendingSlider = -1;
+			Event.current.Use();
+			changed = true;
+			return Mathf.Clamp(pendingValue, Mathf.Min(left, right), Mathf.Max(left, right));
 		}
 		internal static string DoField(string text)
 		{
@@ -236,13 +272,13 @@ namespace UnityEngine
 		}
 		internal static void DoLabel(GUIContent c)
 		{
-			if (!string.IsNullOrEmpty(c.text)) Record("label: " + c.text);
-			else if (c.image != null) Record("[texture] " + c.image.name);
+			if (!string.IsNullOrEmpty(c.text)) Record("label: " + c.Printed);
+			else if (c.image != null) Record("[texture] " + c.Printed);
 		}
 		internal static void DoBox(GUIContent c)
 		{
-			if (!string.IsNullOrEmpty(c.text)) Record("[box] " + c.text);
-			else if (c.image != null) Record("[texture] " + c.image.name);
+			if (!string.IsNullOrEmpty(c.text)) Record("[box] " + c.Printed);
+			else if (c.image != null) Record("[texture] " + c.Printed);
 		}
 		internal static int DoGrid(int selected, GUIContent[] contents)
 		{
@@ -252,7 +288,7 @@ namespace UnityEngine
 		}
 		internal static void DoWindow(int id, WindowFunction func, GUIContent title)
 		{
-			Record("[window] " + title.Shown);
+			Record("[window] " + title.Printed);
 			Indent(1); windowDepth++;
 			try { func(id); } finally { Indent(-1); windowDepth--; }
 		}
@@ -291,8 +327,8 @@ namespace UnityEngine
 		public static string PasswordField(Rect r, string text, char mask) { return DoField(text); }
 		public static string TextArea(Rect r, string text) { return DoField(text); }
 		public static string TextArea(Rect r, string text, GUIStyle style) { return DoField(text); }
-		public static float HorizontalSlider(Rect r, float value, float left, float right) { return value; }
-		public static float VerticalSlider(Rect r, float value, float top, float bottom) { return value; }
+		public static float HorizontalSlider(Rect r, float value, float left, float right) { return DoSlider(value, left, right); }
+		public static float VerticalSlider(Rect r, float value, float top, float bottom) { return DoSlider(value, top, bottom); }
 		public static int SelectionGrid(Rect r, int selected, string[] texts, int xCount) { return DoGrid(selected, texts.Select(C).ToArray()); }
 		public static int Toolbar(Rect r, int selected, string[] texts) { return DoGrid(selected, texts.Select(C).ToArray()); }
 		public static void DrawTexture(Rect r, Texture image) { if (image != null) Record("[texture] " + image.name); }
@@ -371,10 +407,10 @@ namespace UnityEngine
 		public static string PasswordField(string text, char mask, GUIStyle style, params GUILayoutOption[] o) { return GUI.DoField(text); }
 		public static string TextArea(string text, params GUILayoutOption[] o) { return GUI.DoField(text); }
 		public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] o) { return GUI.DoField(text); }
-		public static float HorizontalSlider(float value, float left, float right, params GUILayoutOption[] o) { return value; }
-		public static float HorizontalSlider(float value, float left, float right, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] o) { return value; }
-		public static float VerticalSlider(float value, float top, float bottom, params GUILayoutOption[] o) { return value; }
-		public static float VerticalSlider(float value, float top, float bottom, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] o) { return value; }
+		public static float HorizontalSlider(float value, float left, float right, params GUILayoutOption[] o) { return GUI.DoSlider(value, left, right); }
+		public static float HorizontalSlider(float value, float left, float right, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] o) { return GUI.DoSlider(value, left, right); }
+		public static float VerticalSlider(float value, float top, float bottom, params GUILayoutOption[] o) { return GUI.DoSlider(value, top, bottom); }
+		public static float VerticalSlider(float value, float top, float bottom, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] o) { return GUI.DoSlider(value, top, bottom); }
 		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] o) { return GUI.DoGrid(selected, texts.Select(GUI.C).ToArray()); }
 		public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] o) { return GUI.DoGrid(selected, texts.Select(GUI.C).ToArray()); }
 		public static int SelectionGrid(int selected, GUIContent[] contents, int xCount, params GUILayoutOption[] o) { return GUI.DoGrid(selected, contents); }

@@ -104,8 +104,10 @@ namespace UnityEngine
 		public static void MoveMouse(float x, float y) { mousePosition = new Vector3(x, y, 0f); }
 		internal static IEnumerable<EventType> GuiEvents()
 		{
+			bool gui = GUI.InputPending;
 			if (down.Count > 0) yield return EventType.KeyDown;
-			if (mouseDown) yield return EventType.MouseDown;
+			if (mouseDown || gui) yield return EventType.MouseDown;
+			if (gui) yield return EventType.MouseUp;
 			yield return EventType.Layout;
 			yield return EventType.Repaint;
 		}

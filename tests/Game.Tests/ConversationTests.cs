@@ -38,18 +38,18 @@ public class ConversationTests
 		Assert.Contains("s_AckarTalks", signals);
 		Assert.NotEqual(Vector3.zero, CameraController.get.position);
 		Assert.True(Shown("label: Greetings, traveller. I am Ackar, Glatorian of Vulcanus."));
-		Assert.True(Shown("[button] topic_sword"));
-		Assert.False(Shown("[button] topic_fight"));
+		Assert.True(Shown("[button] topic_sword | Ask about the sword"));
+		Assert.False(Shown("[button] topic_fight | Ask for a fight"));
 
 		Assert.True(GameHost.Click("topic_arena"));
 		Assert.True(Shown("label: The arena is where the Glatorian fight for their villages."));
 		Assert.True(InfoController.get.IsVariableSet("AckarAskedArena"));
-		Assert.True(Shown("[button] topic_fight"));
+		Assert.True(Shown("[button] topic_fight | Ask for a fight"));
 		// The fight layer signals once and rewinds itself, so the topic stays
 		GameHost.Click("topic_fight");
 		GameHost.Click("topic_fight");
 		Assert.Single(signals, "AckarFightAsked");
-		Assert.True(Shown("[button] topic_fight"));
+		Assert.True(Shown("[button] topic_fight | Ask for a fight"));
 
 		Assert.True(GameHost.Click("Cross"));
 		GameHost.Run(1.5f);

@@ -43,6 +43,7 @@ public class DebugMenuTests
 		List<string> signals = new List<string>();
 		GameController.get.signalEvent += signals.Add;
 		GUI.Type(1, "Arena");
+		GameHost.Run(0.1f);
 		GameHost.Click("+");
 		Assert.Equal("Arena", PlayerPrefs.GetString("DebugMenu_Categories"));
 		GameHost.Click("Arena");

@@ -60,7 +60,7 @@ public class FightTests
 		Assert.Equal(103f, fc.player2.health);
 		fc.player2.health = 5f;
 		Tap("z");
-		GameHost.Run(2.5f);
+		GameHost.Run(3.5f);	// the end screen takes clicks once it has faded in
 		Assert.False(fc.playing);
 		Assert.Same(fc.player1, fc.winner);
 		Assert.True(Shown("label: You won!"));
@@ -194,11 +194,11 @@ public class FightTests
 		Assert.Equal(health, fc.player1.health);
 		Assert.Equal(0, fc.player1.fightStats.lightAttacks);
 		GameHost.Click("Exit");
-		GameHost.Run(2f);
+		GameHost.Run(3f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Same(fc.player2, fc.winner);
 		Assert.True(Shown("label: Malum won!"));
-		Assert.True(Shown("[button] Challenge"));	// try again
+		Assert.True(Shown("[button] Challenge | " + Local.STR["TryAgain"]));
 		Assert.Equal(lost + 1, profile.avatar.fightsLost);
 		// a new run loads the autosave
 		PlayerProfileController.get.ClearProfiles();

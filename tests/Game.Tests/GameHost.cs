@@ -44,9 +44,9 @@ static class GameHost
 		for (int frame = Mathf.CeilToInt(seconds / 0.02f - 0.001f); frame > 0; frame--) Engine.Frame(0.02f);
 	}
 
-	public static bool Click(string text)
+	public static bool Click(string text, int nth = 0)
 	{
-		bool found = GUI.Click(text);
+		bool found = GUI.Click(text, nth);
 		Run(0.2f);
 		return found;
 	}

@@ -100,6 +100,25 @@ public class ShowRoomTests
 	}
 
 	[Fact]
+	public void TheArrowStepsOnFromAPickedShieldAndThePickedOpponentIsFought()
+	{
+		Profile();
+		InfoController.get.SetVariable("LeagueLEAGUE_ONE completed");	// the shields of league one show
+		GameHost.Start("ShowRoom");
+		GameHost.Run(0.5f);
+		GameObject.Find("KiinaShield").SendMessage("OnMouseDown");
+		GameController.get.SendSignal("RightArrowClicked");
+		Assert.Equal(GlatorianID.Gelu, PlayerProfileController.get.currentProfile.avatar.id);
+		GameController.get.SendSignal("ExitClicked");
+		GameHost.Run(1.2f);
+		GameHost.Click("STRAKK");
+		GameHost.Click("Challenge");
+		GameHost.Run(3f);
+		Assert.Equal("== Level FightArena ==", GameHost.Output.Last(l => l.StartsWith("== Level")));
+		Assert.Equal(TemplateID.Strakk, FightController.get.player2ID);
+	}
+
+	[Fact]
 	public void StatPointsCannotGoBelowZeroOrPastWhatIsFree()
 	{
 		GlatorianAvatarInfo avatar = Profile().avatar;
@@ -116,7 +135,7 @@ public class ShowRoomTests
 	}
 
 	[Fact]
-	public void AReboundKeySwapsWithItsOldOwnerAndIsKeptInTheProfile()
+	public void AReboundKeyAndTheSlidersQualityAndVolumeAreKeptInTheProfileForTheNextRun()
 	{
 		Profile();
 		Options.ResetKeyBindings();
@@ -125,21 +144,41 @@ public class ShowRoomTests
 		GameHost.Run(1.2f);
 		Key("x");
 		Assert.True(Line("[button] x") < Line("[button] z"));
+		GameHost.Click(Local.STR["Graphics"]);
+		GUI.Slide(1, 2f);
+		GameHost.Run(0.2f);
+		GameHost.Click(Local.STR["Audio"]);
+		GUI.Slide(1, 0.3f);
+		GameHost.Run(0.2f);
 		GameHost.Click(Local.STR["Close"]);
 		GameHost.Run(1f);
 		Options.softwareCursor = false;
-		SaveAndLoad(() => { Options.ResetKeyBindings(); Options.softwareCursor = true; });
+		GameHost.ForgetStorageEngine();
+		Storage.Execute(new StorageOperation.SimpleSaveGame());
+		GameHost.Run(0.2f);
+		Options.ResetKeyBindings(); Options.softwareCursor = true; Options.qualityLevel = 5; AudioController.get.masterVolume = 1f;
+		// a new run loads the saved game in LegoLogin, while the level loader fades the sound
+		LevelLoader.get.Load("LegoLogin");
+		GameHost.Run(3f);
+		Assert.Equal("== Level MainMenu ==", GameHost.Output.Last(l => l.StartsWith("== Level")));
 		Assert.Equal(new[] { "x", "z" }, new[] { Options.current.keyBindings["PLAYER1_Offensive"].binding, Options.current.keyBindings["PLAYER1_Defensive"].binding });
 		Assert.False(Options.softwareCursor);
+		Assert.Equal(QualityLevel.Simple, QualitySettings.currentLevel);
+		Assert.Equal(0.3f, AudioController.get.masterVolume);
 	}
 
 	[Fact]
 	public void AnAwardWhoseRuleIsMetIsAnnouncedListedAndKept()
 	{
 		Profile().avatar.LoseFight(InfoController.GameMode.ONE_PLAYER_TOWER);
+		PlayerProfileController.get.currentProfile.avatar.lastLevelReward = new GlatorianTowerLevelReward { statPoints = 1 };
 		GameHost.Start("ShowRoom");
 		GameHost.Run(1.5f);
 		Assert.True(Shows("label: " + Local.STR["AwardUnlocked"]));
+		// the reward's window opens last, so it is on top and takes the first OK
+		GameHost.Click(Local.STR["OK"]);
+		GameHost.Run(1f);
+		Assert.False(Shows("label: " + Local.STR["StatsRewarded"]));
 		GameHost.Click(Local.STR["OK"]);
 		GameController.get.SendSignal("AwardBannerClicked");
 		GameHost.Run(1.2f);
@@ -161,7 +200,7 @@ public class ShowRoomTests
 				AwardController.get.awards.AddRange(all.Take(n));
 				Signal("ShowRoom", "AwardBannerClicked");
 				Assert.Equal(n, GUI.Screen.Count(l => l.Trim().StartsWith("[box]")));
-				Assert.True(Shows("[button] Exit"));
+				Assert.True(Shows("[button] Exit | " + Local.STR["Back"]));
 			}
 		}
 		finally
