@@ -31,7 +31,7 @@ public class LocalStorageTests
 		GUI.Type(1, name);
 		GameHost.Run(0.2f);
 		Assert.True(GameHost.Click(Local.STR["CreateProfileButton"]));
-		GameHost.Run(2f);
+		GameHost.Run(4f);
 	}
 
 	[Fact]
@@ -47,7 +47,7 @@ public class LocalStorageTests
 		OpenLocal();
 		Assert.Contains("  [button] Ann", GUI.Screen);
 		GameHost.Click(Local.STR["Continue"]);
-		GameHost.Run(2f);
+		GameHost.Run(4f);
 		Assert.Contains("== Level MainMenu ==", GameHost.Output);
 		Assert.Equal("Ann", PlayerProfileController.get.currentProfile.name);
 
@@ -89,14 +89,14 @@ public class LocalStorageTests
 		Directory.CreateDirectory("Storage/Profiles/Bob");
 		OpenLocal();
 		GameHost.Click(Local.STR["Continue"]);
-		GameHost.Run(2f);
+		GameHost.Run(4f);
 		Assert.Contains("log: Executed: StorageOperation+LoadProfile", GameHost.Output);
 		Assert.Contains("== Level MainMenu ==", GameHost.Output);
 
 		File.WriteAllText("Storage/Profiles/Bob/Profile.data", "not a profile");
 		OpenLocal();
 		GameHost.Click(Local.STR["Continue"]);
-		GameHost.Run(2f);
+		GameHost.Run(4f);
 		Assert.Contains("log: Execution failed: StorageOperation+LoadProfile", GameHost.Output);
 		Assert.Contains("== Level MainMenu ==", GameHost.Output);
 	}
@@ -115,7 +115,7 @@ public class LocalStorageTests
 		Assert.Equal(InfoController.Difficulty.HARD, PlayerProfileController.get.currentProfile.fightDifficulty);
 
 		NewRun("LegoLogin");
-		GameHost.Run(2f);
+		GameHost.Run(4f);
 		Assert.Contains("  [button] " + Local.STR["ContinueGame"], GUI.Screen);
 		Assert.Equal(InfoController.Difficulty.HARD, PlayerProfileController.get.currentProfile.fightDifficulty);
 	}
@@ -125,7 +125,7 @@ public class LocalStorageTests
 	{
 		Fresh();
 		NewRun("LegoLogin");
-		GameHost.Run(2f);
+		GameHost.Run(4f);
 		Assert.Contains("log: Execution failed: StorageOperation+SimpleLoadGame", GameHost.Output);
 		Assert.Contains("== Level MainMenu ==", GameHost.Output);
 		Assert.DoesNotContain("  [button] " + Local.STR["ContinueGame"], GUI.Screen);

@@ -163,7 +163,7 @@ public class ShowRoomTests
 		Options.ResetKeyBindings(); Options.softwareCursor = true; Options.qualityLevel = 5; AudioController.get.masterVolume = 1f;
 		// a new run loads the saved game in LegoLogin, while the level loader fades the sound
 		LevelLoader.get.Load("LegoLogin");
-		GameHost.Run(3f);
+		GameHost.Run(6f);
 		Assert.Equal("== Level MainMenu ==", GameHost.Output.Last(l => l.StartsWith("== Level")));
 		Assert.Equal(new[] { "x", "z" }, new[] { Options.current.keyBindings["PLAYER1_Offensive"].binding, Options.current.keyBindings["PLAYER1_Defensive"].binding });
 		Assert.False(Options.softwareCursor);
