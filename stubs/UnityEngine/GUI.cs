@@ -40,7 +40,6 @@ namespace UnityEngine
 		public int horizontal { get { return left + right; } }
 		public int vertical { get { return top + bottom; } }
 		public Rect Add(Rect r) { return new Rect(r.x - left, r.y - top, r.width + horizontal, r.height + vertical); }
-		public Rect Remove(Rect r) { return new Rect(r.x + left, r.y + top, r.width - horizontal, r.height - vertical); }
 	}
 
 	[Serializable]
@@ -143,9 +142,7 @@ namespace UnityEngine
 		}
 		public static Vector2 GUIToScreenPoint(Vector2 p) { return p; }
 		public static Vector2 ScreenToGUIPoint(Vector2 p) { return p; }
-		public static int GetControlID(FocusType focus) { return ++GUI.controlCounter; }
 	}
-	public enum FocusType { Native, Keyboard, Passive }
 
 	public static class GUI
 	{
@@ -156,7 +153,6 @@ namespace UnityEngine
 		public static bool enabled = true, changed;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static string tooltip = "";
-		internal static int controlCounter;
 		static readonly Dictionary<MonoBehaviour, int> depths = new Dictionary<MonoBehaviour, int>();
 		static MonoBehaviour current;
 		public static int depth { get { int d; return current != null && depths.TryGetValue(current, out d) ? d : 0; } set { if (current != null) depths[current] = value; } }
@@ -355,7 +351,6 @@ namespace UnityEngine
 		public static void FocusWindow(int id) { }
 		public static void FocusControl(string name) { }
 		public static void SetNextControlName(string name) { }
-		public static string GetNameOfFocusedControl() { return ""; }
 	}
 
 	public static class GUILayout
