@@ -135,10 +135,10 @@ public class CameraTests
 		CameraController cam = CameraController.get;
 		Near(new Vector3(0, 20, 0), cam.position);
 
-		Player.get.MoveTo(new Vector3(-3, 0, 4));
+		Player.get.MoveTo(new Vector3(-3, 0, 0));	// short of the camp's trigger, which fires once a run
 		GameHost.Run(9f);
-		// the handles stand at (-3, 16, -1) and (-3, 15, 1.5) over (-3, 0, -2) and (-3, 0, 5): the player is 6/7 of the way
-		Near(new Vector3(-3, 16f - 6f / 7f, -1f + 2.5f * 6f / 7f), cam.position);
+		// the handles stand at (-3, 16, -1) and (-3, 15, 1.5) over (-3, 0, -2) and (-3, 0, 5): the player is 2/7 of the way
+		Near(new Vector3(-3, 16f - 2f / 7f, -1f + 2.5f * 2f / 7f), cam.position);
 		Near(Vector3.down, cam.forward);
 		Assert.Equal(45f, cam.fieldOfView);
 	}
