@@ -128,6 +128,8 @@ static class Program
 		return Engine.Scene().FirstOrDefault(g => g.name == name && g.active) ?? Engine.Scene().FirstOrDefault(g => g.name == name);
 	}
 
+	static bool Plain(Type t) { return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(Vector3); }
+
 	static void Show(GameObject g)
 	{
 		Console.WriteLine("[object] " + g.name + " active=" + g.active + " position=" + g.transform.position + " rotation=" + g.transform.eulerAngles);
@@ -145,14 +147,14 @@ static class Program
 			foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
 			{
 				if (p.DeclaringType.Assembly == typeof(Component).Assembly || p.GetMethod == null || p.GetIndexParameters().Length > 0) continue;
-				if (!(p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string) || p.PropertyType == typeof(Vector3))) continue;
+				if (!Plain(p.PropertyType)) continue;
 				try { Console.WriteLine("    " + p.Name + " = " + p.GetValue(c)); } catch (Exception) { }
 			}
 			// and its own private plain-valued fields (a colour, a timer …), as the debug view lists them
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
 			{
 				if (f.DeclaringType.Assembly == typeof(Component).Assembly || f.Name.StartsWith("<")) continue;
-				if (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string) || f.FieldType == typeof(Vector3) || f.FieldType == typeof(Color))
+				if (Plain(f.FieldType) || f.FieldType == typeof(Color))
 					Console.WriteLine("    " + f.Name + " = " + f.GetValue(c));
 			}
 		}
