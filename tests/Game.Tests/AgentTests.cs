@@ -16,6 +16,11 @@ public class AgentTests
 	public void ALeverSignalRunsTheStateActionsInOrder()
 	{
 		StartEntrance();
+		// a click on the ground walks the player there
+		Vector3 ground = CameraController.main.WorldToScreenPoint(new Vector3(3, 0, -2));
+		Input.Click(ground.x, ground.y);
+		GameHost.Run(4f);
+		Assert.Equal(new Vector3(3, 0, -2), Player.get.position);
 		Agent ackar = Agent("Ackar");
 		GameObject.Find("Lever").SendMessage("OnMouseDown");
 		float start = Time.time, reached = -1f, teleported = -1f, notified = -1f;
@@ -37,12 +42,17 @@ public class AgentTests
 		Assert.False(Utilities.FindTransformByName(ackar.puppet, "Sword").gameObject.active);
 		// The rotate action turned the puppet, not only the agent, to the point it looks at
 		Assert.True(Vector3.Angle(new Vector3(-4, 0, -6), ackar.puppet.forward) < 1f, ackar.puppet.forward.ToString());
-		// The last action starts the player's state: it walks to Ackar's talk position
+		// The last action starts the player's state: it walks to Ackar's talk position and the conversation opens
 		Assert.Equal(((ConversationAgent)ackar).GetTalkPosition(), Player.get.position);
-		Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error:"));
+		Assert.Contains("  label: Greetings, traveller. I am Ackar, Glatorian of Vulcanus.", GUI.Screen);
 		Assert.True(GameHost.Click("OK"));
+		Assert.True(GameHost.Click("topic_arena"));
+		Assert.Contains("  label: The arena is where the Glatorian fight for their villages.", GUI.Screen);
+		Assert.True(GameHost.Click("topic_goodbye"));
 		GameHost.Run(1f);
 		Assert.Empty(GUI.Screen);
+		Assert.True(MouseController.get.canMove);
+		Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error:"));
 	}
 
 	[Fact]

@@ -78,7 +78,8 @@ public class AudioEffectsTests
 	{
 		GameHost.Start("Entrance");
 		GameHost.Run(0.1f);
-		Input.MoveMouse(Screen.width / 2f, Screen.height / 2f);
+		Vector3 fall = CameraController.main.WorldToScreenPoint(GameObject.Find("Lavafall").transform.position);
+		Input.MoveMouse(fall.x, fall.y);
 		GameHost.Run(0.3f);
 		AudioSource hover = AudioController.get.GetComponents<AudioSource>().Single();
 		Assert.Equal("Lava bubbling", hover.clip.name);
