@@ -17,8 +17,7 @@ public class AgentTests
 	{
 		StartEntrance();
 		// a click on the ground walks the player there
-		Vector3 ground = CameraController.main.WorldToScreenPoint(new Vector3(3, 0, -2));
-		Input.Click(ground.x, ground.y);
+		WalkTests.MouseOn(new Vector3(3, 0, -2));
 		GameHost.Run(4f);
 		Assert.Equal(new Vector3(3, 0, -2), Player.get.position);
 		Agent ackar = Agent("Ackar");

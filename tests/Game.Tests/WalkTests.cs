@@ -14,7 +14,7 @@ public class WalkTests
 	}
 
 	/// <summary>The host's `mouse X Y` at the screen point where the world point is seen.</summary>
-	static void MouseOn(Vector3 world)
+	internal static void MouseOn(Vector3 world)
 	{
 		Vector3 screen = CameraController.main.WorldToScreenPoint(world);
 		Input.Click(screen.x, screen.y);
