@@ -92,12 +92,12 @@ public class BasicSavegameInfo : IEquatable<BasicSavegameInfo>, IStorable
         get{
             Hashtable data = new Hashtable();
             data["name"] = name;
-            data["time"] = time.ToString();
+            data["time"] = time.ToString("o", System.Globalization.CultureInfo.InvariantCulture);
             return data;
         }
         set{
             name = (string) value["name"];
-            time = DateTime.Parse((string) value["time"]);
+            time = DateTime.Parse((string) value["time"], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -107,7 +107,7 @@ public class BasicSavegameInfo : IEquatable<BasicSavegameInfo>, IStorable
         {
             Hashtable data = new Hashtable();
             data["name"] = "DefaultName";
-            data["time"] = DateTime.Now.ToString();
+            data["time"] = DateTime.Now.ToString("o", System.Globalization.CultureInfo.InvariantCulture);
             return data;
         }
     }

@@ -54,7 +54,8 @@ public class LegoStorageEngine : StorageEngine
 				ReadConfiguration configQuery = new ReadConfiguration();
 				yield return StartCoroutine("ExecuteQuery", new object[] { configQuery, false });
 				this.url = configQuery.url;
-				this.url += "/Info";
+				if (this.url != "")
+					this.url += "/Info";
 				Debug.Log("Got service URL: " + this.url);
 				LocalizationController.currentLanguage = GetLanguageFromCulture(configQuery.culture);
 				Debug.Log("Got language \"" + LocalizationController.currentLanguage + "\" from culture \"" + configQuery.culture + "\"");
@@ -421,7 +422,8 @@ public class LegoStorageEngine : StorageEngine
 				_data = Zip.Decompress(_data);
 			}
 	        
-			Storage.data = data;
+			if (data != "")
+				Storage.data = data;
             SetParseResult(response, data != "");
 		}
 	}

@@ -126,7 +126,10 @@ public class PlayerProfileController : MonoBehaviour, IStorable
             if(profileList[i].name == name)
             {
                 profileList.RemoveAt(i);
-                currentProfileIndex = Mathf.Min(profileList.Count - 1, i);
+                if(i < currentProfileIndex)
+                    currentProfileIndex--;
+                else
+                    currentProfileIndex = Mathf.Min(profileList.Count - 1, currentProfileIndex);
                 break;
             }
         }

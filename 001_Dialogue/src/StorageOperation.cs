@@ -237,6 +237,8 @@ public class StorageOperation
 					list.Add(new SavegameInfo(name));
 				}
 			}
+			else
+				PlayerProfileController.get.currentProfile.GetSavegames().Clear();
 		}
 	}
 

@@ -181,14 +181,14 @@
 			// Add integer to stream
 			//_____________________________________________
 			public Freezer Add(int i) {
-				writer.WriteElementString("integer",i.ToString());
+				writer.WriteElementString("integer",i.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				return this;
 			}
 			
 			// Add float to stream
 			//_____________________________________________
 			public Freezer Add(float f) {
-				writer.WriteElementString("real",f.ToString());
+				writer.WriteElementString("real",f.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				return this;
 			}
 			
@@ -198,7 +198,7 @@
 				Type t = f.GetType();
 				writer.WriteStartElement("real");
 				writer.WriteAttributeString("x","type",kValbefenNameSpace,GetTypeName(t));
-				writer.WriteString(f.ToString());
+				writer.WriteString(Convert.ToString(f,System.Globalization.CultureInfo.InvariantCulture));
 				writer.WriteEndElement();
 				return this;
 			}
@@ -209,7 +209,7 @@
 				Type t = i.GetType();
 				writer.WriteStartElement("integer");
 				writer.WriteAttributeString("x","type",kValbefenNameSpace,GetTypeName(t));
-				writer.WriteString(i.ToString());
+				writer.WriteString(Convert.ToString(i,System.Globalization.CultureInfo.InvariantCulture));
 				writer.WriteEndElement();
 				return this;
 			}
@@ -441,7 +441,7 @@
 				stream.Seek(0,SeekOrigin.Begin);
 				reader = new XmlTextReader(stream);
 				reader.XmlResolver = null;
-				reader.WhitespaceHandling = WhitespaceHandling.Significant;
+				reader.WhitespaceHandling = WhitespaceHandling.All;
 				Read();
 				refCache = new Hashtable();
 				typeCache = new Hashtable();
@@ -455,7 +455,7 @@
 				stream = i_Stream;
 				reader = new XmlTextReader(stream);
 				reader.XmlResolver = null;
-				reader.WhitespaceHandling = WhitespaceHandling.Significant;
+				reader.WhitespaceHandling = WhitespaceHandling.All;
 				Read();
 				refCache = new Hashtable();
 				typeCache = new Hashtable();
@@ -562,6 +562,8 @@
 									return ParseColor();
 								} else if (reader.LocalName == "enum") {
 									return ParseEnum();
+								} else if (reader.LocalName == "go") {
+									return ParseGo();
 								}else {
 									Debug.LogError( "Unknown tag: "+ reader.Name );
 									Read();
@@ -716,7 +718,7 @@
 					Read();
 					return "";
 				}
-				Read();
+				reader.Read();
 				while (!reader.EOF) {
 					if (reader.NodeType == XmlNodeType.EndElement) {
 						Read();
@@ -742,7 +744,7 @@
 				Type type = null;
 				if (typeName != null) type = GetType(typeName);
 				
-				if (typeName == null) return float.Parse(ParseString());
+				if (typeName == null) return float.Parse(ParseString(),System.Globalization.CultureInfo.InvariantCulture);
 				
 				if (type != null) 
 					return Convert.ChangeType(ParseString(),type,new System.Globalization.NumberFormatInfo());
@@ -759,7 +761,7 @@
 				Type type = null;
 				if (typeName != null) type = GetType(typeName);
 				
-				if (typeName == null) return int.Parse(ParseString());
+				if (typeName == null) return int.Parse(ParseString(),System.Globalization.CultureInfo.InvariantCulture);
 				
 				if (type != null) 
 					return Convert.ChangeType(ParseString(),type,new System.Globalization.NumberFormatInfo());
@@ -775,6 +777,15 @@
 				string typeName = reader.GetAttribute("type",kValbefenNameSpace);
 				Type type = GetType(typeName);
 				return Enum.Parse(type,ParseString());
+			}
+
+			// Parse a game object or component
+			//_____________________________________________
+			public object ParseGo() {
+				Type type = GetType(reader.GetAttribute("type",kValbefenNameSpace));
+				GameObject go = GameObject.Find(ParseString());
+				if (go == null || type == typeof(GameObject)) return go;
+				return go.GetComponent(type);
 			}
 
 			// Parse a true

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -61,6 +62,25 @@ public class LocalStorageTests
 	}
 
 	[Fact]
+	public void DeletingAnotherProfileKeepsTheCurrentOne()
+	{
+		Fresh();
+		OpenLocal();
+		foreach (string name in new[] { "Ann", "Bob", "Cid" }) Directory.CreateDirectory("Storage/Profiles/" + name);
+		OpenLocal();
+		string first = PlayerProfileController.get[0].name, last = PlayerProfileController.get[2].name;
+		GameHost.Click(first);
+		GameHost.Click(Local.STR["Continue"]);
+		GameHost.Run(4f);
+
+		OpenLocal();
+		GameHost.Click(last);
+		GameHost.Click(Local.STR["Delete"]);
+		GameHost.Click(Local.STR["Delete"]);
+		Assert.Equal(first, PlayerProfileController.get.currentProfile.name);
+	}
+
+	[Fact]
 	public void AnEmptyOrTakenNameIsRefused()
 	{
 		Fresh();
@@ -118,6 +138,21 @@ public class LocalStorageTests
 		GameHost.Run(4f);
 		Assert.Contains("  [button] " + Local.STR["ContinueGame"], GUI.Screen);
 		Assert.Equal(InfoController.Difficulty.HARD, PlayerProfileController.get.currentProfile.fightDifficulty);
+	}
+
+	[Fact]
+	public void BlankStringsAndSceneObjectsAreThawedAsFrozen()
+	{
+		GameHost.Start("SplashScreen");
+		GameObject crate = new GameObject("Crate");
+		Hashtable data = new Hashtable();
+		data["name"] = " ";
+		data["key"] = ' ';
+		data["list"] = new ArrayList { crate, crate.transform, 7 };
+		Hashtable thawed = (Hashtable)Store.Thaw(Store.Freeze(data));
+		Assert.Equal(" ", thawed["name"]);
+		Assert.Equal(' ', thawed["key"]);
+		Assert.Equal(new ArrayList { crate, crate.transform, 7 }, (ArrayList)thawed["list"]);
 	}
 
 	[Fact]
