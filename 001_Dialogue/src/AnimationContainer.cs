@@ -19,7 +19,7 @@ public class AnimationContainer
 			// Missing or unnamed containers are sorted last
 			if (x == null || x.name == "")
 			{
-				return 1;
+				return (y == null || y.name == "") ? 0 : 1;
 			}
 			if (y == null || y.name == "")
 			{

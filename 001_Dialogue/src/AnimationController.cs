@@ -353,9 +353,8 @@ public class AnimationController : MonoBehaviour
         if (this.HasSoundAnimations ()) {
             
             StopCoroutine ("DoSpeak");
-            StartCoroutine ("DoSpeak", dialog);
-
             speakCallBack = callBack;
+            StartCoroutine ("DoSpeak", dialog);
         }
     }
     
@@ -364,6 +363,7 @@ public class AnimationController : MonoBehaviour
         if (this.HasSoundAnimations ()) {
             StopCoroutine ("DoSpeak");
             Blend ("Closed", AnimationController.articulationTime);
+            lastSoundAnimation = "";
         }
     }
 
@@ -384,6 +384,7 @@ public class AnimationController : MonoBehaviour
         }
         
         Blend("Closed", AnimationController.articulationTime);
+        lastSoundAnimation = "";
 
         if (speakCallBack != null)
         {

@@ -21,7 +21,7 @@ public class AnimationValuePair : System.IComparable
 			AnimationValuePair temp = (AnimationValuePair)obj;
 			
 			if(animation == "")
-				return 1;
+				return (temp.animation == "") ? 0 : 1;
 			
 			if(temp.animation == "")
 				return -1;
@@ -39,7 +39,7 @@ public class AnimationValuePair : System.IComparable
 		public int Compare(AnimationValuePair x, AnimationValuePair y)
 		{
 			if(x == null || x.animation =="")
-				return 1;
+				return (y == null || y.animation == "") ? 0 : 1;
 			
 			if(y == null || y.animation == "")
 				return -1;

@@ -244,9 +244,9 @@ public class ConversationAgent : Agent
 	public override void Speak(string text)
 	{
 		if(animationController) {
-			animationController.Speak(text, DoneSpeaking);
-
 			this.PlayTalkAnimation();
+
+			animationController.Speak(text, DoneSpeaking);
 		}
 	}
 
@@ -304,7 +304,7 @@ public class ConversationAgent : Agent
 			Mesh skrallMesh = null;
 			Transform t = TemplateController.get.GetTemplate(TemplateID.Skrall).model;
 			if(t) {
-				skrallMesh = Utilities.GetLargestMesh(this.template.model.gameObject);
+				skrallMesh = Utilities.GetLargestMesh(t.gameObject);
 			}
 			if(skrallMesh != null) {
 				Quaternion rot = Quaternion.LookRotation(position - talkPos, Vector3.up);

@@ -386,7 +386,7 @@ public partial class LocalizationController : MonoBehaviour
                     {
                         Debug.LogWarning(string.Format("{1} doesn't exist for current language ({0})",
                             currentLanguage, textAsset.name));
-                        Local.LoadStringsAdditive(textTables[defaultLanguage][textAsset.name], currentLanguage);
+                        Local.LoadStringsAdditive(this[textAsset], currentLanguage);
                     }
                 }
             }

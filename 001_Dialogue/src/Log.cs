@@ -94,7 +94,7 @@ public static class Log
 			// Create the log file if it does not exist, if the file exists, append to it
 			using(StreamWriter writer = File.AppendText(file + ".log"))
 			{
-				writer.Write(time + GetIndentation(indentation) + s);
+				writer.WriteLine(time + GetIndentation(indentation) + s);
 				writer.Close();
 			}
 		}

@@ -74,6 +74,16 @@ public class ConversationTests
 	}
 
 	[Fact]
+	public void AfterAnEmptyLineTheAgentListens()
+	{
+		ConversationAgent ackar = StartTalking(new List<string>());
+		GameHost.Run(4f); // the introduction has been spoken
+		ackar.Speak("");
+		GameHost.Run(1.5f);
+		Assert.NotEqual("Talk", ackar.puppet.GetComponentInChildren<AnimationController>().GetRunningAnimation(Layer.BODY));
+	}
+
+	[Fact]
 	public void RewindStepsBackALayerAndEndStopsTheConversationAndTheRest()
 	{
 		List<string> signals = new List<string>();
@@ -160,6 +170,8 @@ public class ConversationTests
 		GameHost.Output.Clear();
 		new ActionParser("SET 5");
 		Assert.Contains(GameHost.Output, l => l.StartsWith("error: Unexpected token: Num 5"));
+		new ActionParser("SET x IF 5");
+		Assert.Contains("error: Unexpected token: Num 5 Syntax: IF expression", GameHost.Output);
 		new Conversation("#TOPIC a\n#COLOR red", "", null);
 		Assert.Contains("error: Unknow type (color) found in script line 2", GameHost.Output);
 	}

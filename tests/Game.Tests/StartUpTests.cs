@@ -76,6 +76,28 @@ public class StartUpTests
 	}
 
 	[Fact]
+	public void AStringFileNoLanguageHasIsLoadedAsItIs()
+	{
+		LocalizationController controller = LocalizationController.get;
+		TextAsset[] files = controller.stringFiles;
+		TextAsset extra = new TextAsset();
+		extra.name = "Extra";
+		extra.text = "ExtraKey: Extra";
+		controller.stringFiles = new TextAsset[] { files[0], extra };
+		try
+		{
+			controller.ChangeLanguage("German");
+			Assert.Equal("Lädt", Local.STR["Loading"]);
+			Assert.Equal("Extra", Local.STR["ExtraKey"]);
+		}
+		finally
+		{
+			controller.stringFiles = files;
+			controller.ChangeLanguage("English");
+		}
+	}
+
+	[Fact]
 	public void TheIntroRunsItsTracksAndEscapeEndsIt()
 	{
 		GameHost.Start("Intro");

@@ -245,7 +245,7 @@ public class ActionParser : IScriptCommand
 	protected	IScriptCommand	ParsePNot (IScriptCommand command, Token initialToken)
 	{
 		IScriptCommand pred = ParsePExpression (command, initialToken);
-		return new P_NOT (pred);
+		return (null == pred) ? null : new P_NOT (pred);
 	}
 
 	protected	IScriptCommand	ParsePPct (IScriptCommand command, Token initialToken)
@@ -258,7 +258,7 @@ public class ActionParser : IScriptCommand
 		Token tok = nextToken;
 		if (tok.id == TokId.If) {
 			IScriptCommand pred = ParsePExpression (command, tok);
-			return ParseOptIf (new Cmd_IF (command, pred));
+			return (null == pred) ? null : ParseOptIf (new Cmd_IF (command, pred));
 		} else if (tok.id == TokId.Once) {
 			tok = nextToken;
 			string varname;
