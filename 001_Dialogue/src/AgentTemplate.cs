@@ -25,7 +25,8 @@ public class AgentTemplate : MonoBehaviour
 	public Transform Spawn()
 	{	
 		Transform characterMesh = SpawnMesh();
-		SpawnProps(characterMesh);
+		if (characterMesh)
+			SpawnProps(characterMesh);
 		return characterMesh;
 	}
 	
@@ -149,7 +150,7 @@ public class AgentTemplate : MonoBehaviour
 		foreach (PropSet propSet in propSets)
 		{
 			PropInformation propInformation = Utilities.GetRandomObject(propSet.props);
-			if (propInformation != null)
+			if (propInformation != null && propInformation.model)
 			{
 				propList.Add(propInformation.model.name);
 			}
@@ -163,7 +164,7 @@ public class AgentTemplate : MonoBehaviour
 		{
 			foreach (PropInformation propInformation in propSet.props)
 			{
-				if (propInformation.model.name == propName)
+				if (propInformation.model && propInformation.model.name == propName)
 				{
 					return true;
 				}

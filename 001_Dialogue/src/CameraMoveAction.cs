@@ -98,9 +98,9 @@ public class CameraMoveAction : AgentAction {
 			hash["time"] = time;
 			hash["waitTime"] = GetExecutionTimeRemaining();
 			hash["executionTime"] = Time.time - startTime;
-			hash["startPosition"] = Vector3.zero;
-			hash["startRotation"] = Quaternion.identity;
-			hash["startFov"] = 47f;
+			hash["startPosition"] = startPosition;
+			hash["startRotation"] = startRotation;
+			hash["startFov"] = startFov;
 			
 			return hash;
 		}
@@ -110,6 +110,7 @@ public class CameraMoveAction : AgentAction {
 			curve = (CurveID)value["curve"];
 			position = (Vector3)value["position"];
 			rotation = (Quaternion)value["rotation"];
+			fov = (float)value["fov"];
 			time = (float)value["time"];
 			timeToPop = (float)value["waitTime"] + Time.time;			
 			startTime = Time.time - (float)value["executionTime"];

@@ -129,19 +129,21 @@ public static class GizmoUtilities {
 		Gizmos.color = color;
 		// store transformation values
 		Matrix4x4 matrix = Matrix4x4.TRS(position, rotation, Vector3.one);
-		// set gizmo transformation matrix
+		// store and set gizmo transformation matrix
+		originalMatrix = Gizmos.matrix;
 		Gizmos.matrix = matrix;
 	}
 	
 	private static Color original;
+	private static Matrix4x4 originalMatrix;
 	
 	/**
-	 * Restores the gizmo to the original state - re-set back gizmo color and matrix to origin.
+	 * Restores the gizmo to the original state - re-set back gizmo color and matrix to the original.
 	 */
 	private static void RestoreGizmo(){
 		// restore original color
 		Gizmos.color = original;
 		// restore transformation matrix
-		Gizmos.matrix = Matrix4x4.identity;
+		Gizmos.matrix = originalMatrix;
 	}
 }

@@ -39,7 +39,8 @@ public class MoveAction : AgentAction {
 		for(int i = 0; i < path.Count; i++)
 		{
 			Vector3 destination = path[i];
-			ObstacleController.get.GetSafeTargetPosition(agent, 0f, ref destination);
+			if(ObstacleController.get != null)
+				ObstacleController.get.GetSafeTargetPosition(agent, 0f, ref destination);
 			distance += (destination - previousPosition).magnitude;
 			previousPosition = destination;
 		}
@@ -49,7 +50,8 @@ public class MoveAction : AgentAction {
 			agent.AddAction(new AnimationAction(GetAnimationName(agent), true, false, true, 0.2f), true);
 		}
 		
-		ObstacleController.get.MakeObstacleDynamic(agent, true);
+		if(ObstacleController.get != null)
+			ObstacleController.get.MakeObstacleDynamic(agent, true);
 	}
 	
 	public override void Execute(Agent agent)
@@ -73,7 +75,8 @@ public class MoveAction : AgentAction {
 		pathIndex = 0;
 		agent.moveVector = Vector2.zero;
 		
-		ObstacleController.get.MakeObstacleDynamic(agent, false);
+		if(ObstacleController.get != null)
+			ObstacleController.get.MakeObstacleDynamic(agent, false);
 	}
 	
 	private void MoveAgent(Agent agent, float distance)
@@ -98,7 +101,7 @@ public class MoveAction : AgentAction {
 				pathIndex++;
 				MoveAgent(agent, distance - dif.magnitude);
 			}
-		} else {
+		} else if(dist > 0) {
 			agent.moveVector = (dif / dist) * distance;
 			agent.position += agent.moveVector;
 			agent.LookAt(finalDestination);

@@ -190,7 +190,8 @@ public partial class NavPath : IEnumerable, IStorable
 		}
 		
 		s += "\nCurrent target:\n";
-		s += "\t" + processedPath[currentTarget] + "\n";
+		if (currentTarget < processedPath.Count)
+			s += "\t" + processedPath[currentTarget] + "\n";
 		
 		return s;
 	}

@@ -259,7 +259,7 @@ public class ObstacleController : MonoBehaviour
     {
         foreach (Agent agent in agents)
         {
-            if (agent.inScene)
+            if (agent.inScene && agent.puppetCollider != null)
             {
                 nearbyObstacles = GetNearbyObstacles(agent);
                 foreach (Obstacle obs in nearbyObstacles)
@@ -405,8 +405,8 @@ public class ObstacleController : MonoBehaviour
     }
 
     /// <summary>
-    /// Application.isEditor is true for play mode inside the editor as well, so the registry is
-    /// rebuilt on every gizmo pass. An obstacle is highlighted when it overlaps any other obstacle
+    /// Outside play mode the registry is rebuilt on every gizmo pass; in play mode it keeps the
+    /// obstacles built with their agents. An obstacle is highlighted when it overlaps any other obstacle
     /// or when IsOutsideWalkMesh reports true. The overlap check compares every pair, so its cost
     /// grows with the square of the obstacle count.
     /// </summary>
@@ -414,7 +414,7 @@ public class ObstacleController : MonoBehaviour
     {
         if (drawGizmos)
         {
-            if (Application.isEditor)
+            if (Application.isEditor && !Application.isPlaying)
                 UpdateAllSafeZones();
 
             if (obstacles != null)

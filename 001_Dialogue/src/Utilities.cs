@@ -225,7 +225,7 @@ public static class Utilities
             {
                 Bounds newB = mesh.sharedMesh.bounds;
                 newB.center = mesh.transform.TransformPoint(mesh.sharedMesh.bounds.center);
-                b.Encapsulate(newB);
+                if (b.size == Vector3.zero) b = newB; else b.Encapsulate(newB);
             }
 		}
 
@@ -235,7 +235,7 @@ public static class Utilities
             {
                 Bounds newB = mesh.sharedMesh.bounds;
                 newB.center = mesh.transform.TransformPoint(mesh.sharedMesh.bounds.center);
-                b.Encapsulate(newB);
+                if (b.size == Vector3.zero) b = newB; else b.Encapsulate(newB);
             }
         }
 
@@ -447,8 +447,8 @@ public static class Utilities
             if ( float.TryParse( post, out postResult ) )
             {
                 postResult += 1;
+                return name.Substring( 0, name.Length - post.Length ) + postResult;   
             }
-            return name.Substring( 0, name.Length - post.Length ) + postResult;   
         }
         return name + "_1";
     }

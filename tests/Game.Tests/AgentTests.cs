@@ -121,6 +121,44 @@ public class AgentTests
 	}
 
 	[Fact]
+	public void AnEmptyPropSlotGivesTheAgentNoProp()
+	{
+		StartEntrance();
+		AgentTemplate.PropSet set = TemplateController.get.GetTemplate(TemplateID.None).propSets[0];
+		AgentTemplate.PropInformation[] props = set.props;
+		set.props = new[] { new AgentTemplate.PropInformation(), new AgentTemplate.PropInformation { model = props[0].model, probability = 0f } };
+		try
+		{
+			Agent agent = new GameObject("Newcomer").AddComponent<Agent>();
+			agent.scene = Scene.Entrance;
+			GameHost.Run(0.1f);
+			agent.visible = true;
+			agent.SetPropVisibility("Sword", true);
+			Assert.True(Utilities.FindTransformByName(agent.puppet, "Sword").gameObject.active);
+			Assert.DoesNotContain(GameHost.Output, l => l.StartsWith("error:"));
+		}
+		finally { set.props = props; }
+	}
+
+	[Fact]
+	public void MeshBoundsHoldOnlyTheMeshes()
+	{
+		StartEntrance();
+		Bounds bounds = Utilities.GetMeshBounds(GameObject.Find("Rocks"));
+		Assert.Equal(new Vector3(-5, 0, 10), bounds.min);
+		Assert.Equal(new Vector3(-3, 1, 12), bounds.max);
+	}
+
+	[Fact]
+	public void ADuplicateAnimationContainerNameGetsANumber()
+	{
+		RigInformation rig = new GameObject("Rig").AddComponent<RigInformation>();
+		rig.animationContainers = new[] { new AnimationContainer { name = "Idle_calm", animations = new AnimationValuePair[0] }, new AnimationContainer { name = "Idle_calm", animations = new AnimationValuePair[0] } };
+		rig.SendMessage("OnValidate");
+		Assert.Equal(new[] { "Idle_calm", "Idle_calm_1" }, System.Array.ConvertAll(rig.animationContainers, c => c.name));
+	}
+
+	[Fact]
 	public void AnAgentAddedAtRunTimeGetsAFullSizePuppet()
 	{
 		StartEntrance();
