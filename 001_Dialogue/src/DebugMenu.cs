@@ -127,6 +127,7 @@ public class DebugMenu : MonoBehaviour
 				path = path.Remove(path.LastIndexOf("/"), path.Length-path.LastIndexOf("/")); // Removes game name
 			}
 			path += "/Captures";
+			System.IO.Directory.CreateDirectory(path);
 			Application.CaptureScreenshot(path + "/Pic" + screenNr++ + ".png");
 		}
 	}
@@ -184,7 +185,7 @@ public class DebugMenu : MonoBehaviour
         GUILayout.EndArea();
 	}
 
-	string[] invalidCategoryStrings = new string[] {"\n", "\t", "\\", "/" };
+	string[] invalidCategoryStrings = new string[] {"\n", "\t", "\\", "/", "," };
 	string category = "";
 	string selectedCategory = "";
 	
@@ -257,7 +258,7 @@ public class DebugMenu : MonoBehaviour
 	#endregion
 	
 	
-	string[] invalidStrings = new string[] {" ", "\n", "\t", "\\", "/" };
+	string[] invalidStrings = new string[] {" ", "\n", "\t", "\\", "/", "," };
 	string state = "";
 	#region ActivateState Menu
 	private void DrawActivateStateMenu(string category)

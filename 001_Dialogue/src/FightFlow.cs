@@ -10,7 +10,7 @@ public class FightFlow : MonoBehaviour
     public static string fightLostState = "FightLost";
     public static string endFightState = "EndFight";
 
-    void Start()
+    void OnEnable()
     {
         GameController.get.signalEvent += Signal;
     }

@@ -92,7 +92,7 @@ public class FightStats
 
     public float totalHitSuccess
     {
-        get { return totalHits / (float)(lightAttacks + heavyAttacks + thornaxAttacks + kickAttacks); }
+        get { int attacks = lightAttacks + heavyAttacks + thornaxAttacks + kickAttacks; return attacks != 0 ? totalHits / (float)attacks : 0f; }
     }
 
     public void ResetRoundStats()

@@ -490,7 +490,7 @@ public class GUIController : MonoBehaviour
 	public void CloseWindow(BaseWindow window, float time)
 	{
 		// animate closing
-		StartCoroutine(FadeBlockOut(window, time));
+		CloseBlock(window, time);
 	}
 	
 	public GUIBlock ShowBlock(DrawCustomBlock drawBlock)

@@ -176,7 +176,7 @@ public static class GUIUtilities
 		// draw.
 		style.normal.background = background;
 		
-		GUI.Box(r, "", Styles.get.progressBar);
+		GUI.Box(r, "", style);
 		
 		float available = r.width * value;
 
@@ -196,7 +196,7 @@ public static class GUIUtilities
 			r.yMax -= 1;
 			
 			style.normal.background = bar;
-			GUI.Box(r, "", Styles.get.progressBar);
+			GUI.Box(r, "", style);
 		}
 	}
 	

@@ -626,7 +626,7 @@ public class Glatorian : Agent {
 
 		BlendAnimation(GetSpeedAffectedAnimation(kickAttackAnimation), blendTime, false);
 
-		float animationLength = animationController.GetAnimationLength(kickAttackAnimation);
+		float animationLength = animationController.GetAnimationLength(GetSpeedAffectedAnimation(kickAttackAnimation));
 		
 		float movementTime = animationLength - GetSpeedAffectedDelay(template.movement.combatKickStartDelay, kickAttackAnimation) - template.movement.combatKickEndDelay;
 		

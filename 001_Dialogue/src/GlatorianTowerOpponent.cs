@@ -55,8 +55,7 @@ public class GlatorianTowerOpponent: GlatorianInfo {
                 return Scene.Caves;
             case Arena.RANDOM:
                 Arena[] values  = (Arena[]) Enum.GetValues(typeof(Arena));
-                return GetArenaScene((Arena) Mathf.RoundToInt(1 + UnityEngine.Random.value * 
-                    (values.Length - 2)));
+                return GetArenaScene((Arena) UnityEngine.Random.Range(1, values.Length));
             default:
                 Debug.Log("Unsupported Arena value: " + arena);
                 return GetArenaScene(Arena.RANDOM);

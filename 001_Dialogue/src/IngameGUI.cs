@@ -97,6 +97,7 @@ public class IngameGUI : MonoBehaviour
 	void DrawNames(GUIController.GUIBlock block) {
 		if(CameraController.current == null){
 			Debug.Log(Time.frameCount + " current is null");
+			return;
 		}
 		if(!CameraController.get.cutscene){
 			GUI.skin = skin;

@@ -14,7 +14,7 @@ public class MainMenu : MonoBehaviour {
 	private GUIStyle buttonStyle;
 	/// <summary>
 	/// Set only when the player confirms a new game over an existing one. StartOnePlayerGame acts
-	/// on it and resets it, so the erase happens once.
+	/// on it and resets it, so the erase happens once; Back in the difficulty picker resets it too.
 	/// </summary>
 	private bool overwriteExistingSavegame = false;
 	
@@ -163,6 +163,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void DrawBackButton(GUIController.GUIBlock caller) {
 		if(GUILayout.Button(Local.STR["Back"], buttonStyle)) {
+			overwriteExistingSavegame = false;
 			GUIController.get.CloseBlock(caller);
 			GUIController.get.ShowBlock(DrawMain);
 		}

@@ -403,6 +403,7 @@ public class Timer : MonoBehaviour
 			}
 			else
 			{
+				timer.Start();
 				Debug.LogError("Unmatched Timer.Stop() in " + GetHashKeyName() + 
 					(tag == "" ? "" : "[" + tag + "]") + 
 					". The only matching timer was started in an other method, which is not allowed. " + 

@@ -264,4 +264,13 @@ public class FightTests
 		Assert.True(profile.mostFightHeal >= 3f);
 		Assert.True(profile.mostFightHitsSucceededPercent >= 0.75f);
 	}
+
+	[Fact]
+	public void AWinWithoutAnAttackKeepsAHitRateInTheProfile()
+	{
+		StartFight(InfoController.GameMode.ONE_PLAYER_TOWER, false);
+		fc.player2.health = 0f;
+		GameHost.Run(0.1f);
+		Assert.False(float.IsNaN(profile.mostFightHitsSucceededPercent));
+	}
 }

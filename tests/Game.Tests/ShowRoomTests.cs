@@ -74,6 +74,26 @@ public class ShowRoomTests
 	}
 
 	[Fact]
+	public void BackFromTheNewGamePickerKeepsTheGameThatContinueGoesOnWith()
+	{
+		Profile();
+		InfoController.get.SetVariable("hasStartedOnePlayerTowerGame");
+		InfoController.get.SetVariable("Kept");
+		GameHost.Start("MainMenu");
+		GameHost.Run(1.2f);
+		GameHost.Click(Local.STR["NewGame"]);
+		GameHost.Run(1.2f);
+		GameHost.Click(Local.STR["NewGame"]);
+		GameHost.Run(1.2f);
+		GameHost.Click(Local.STR["Back"]);
+		GameHost.Run(1.2f);
+		GameHost.Click(Local.STR["ContinueGame"]);
+		GameHost.Run(3f);
+		Assert.Contains("== Level ShowRoom ==", GameHost.Output);
+		Assert.True(InfoController.get.IsVariableSet("Kept"));
+	}
+
+	[Fact]
 	public void TheCharacterSheetSpendsAStatPointThatIsSaved()
 	{
 		Profile().avatar.unusedStatPoints = 1;
