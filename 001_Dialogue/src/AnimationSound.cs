@@ -55,9 +55,9 @@ public class AnimationSound : MonoBehaviour {
                     else {
                         playing = ( clip.isPlaying && ( clipName == clip.clipName ) );
                     }
+                    StopCoroutine( "FadeOut" );
+                    clip.SetVolume( 1.0f );
                     if( !playing ) {
-                        StopCoroutine( "FadeOut" );
-                        clip.SetVolume( 1.0f );
                         clip.ToggleLoop( loop );
                         Debug.Log( "Playing sound " + clipName + " for animation " + animationName + " (" + gameObject.name + ")", gameObject );
                         clip.Play( clipName );

@@ -156,11 +156,11 @@ public class AudioController : MonoBehaviour, IStorable {
 		if(sound == null) {
 			sound = new SoundClip();
 			sound.Init(gameObject);
+			sounds.Add(sound);
 		}
 
 		if(sound != null) {
 			sound.Play(clipName);
-			sounds.Add(sound);
 		}
 	}
 

@@ -5,7 +5,7 @@ public class AwardEffect : MonoBehaviour
 {
     public ParticleEmitter effect;
     public string signal = "ShowAwardEffect";
-	void Start ()
+	void OnEnable ()
 	{
 	    GameController.get.signalEvent += Signal;
 	}

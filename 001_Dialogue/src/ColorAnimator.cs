@@ -85,7 +85,7 @@ public class ColorAnimator : MonoBehaviour {
 				{
 					// wait and return to the first color
 					case SelectionMode.FROM_FIRST:
-						yield return new WaitForSeconds(holdTime);
+						yield return new WaitForSeconds(GetRandomValue(holdTime,randomHoldTimeModifier));
 						yield return StartCoroutine(LerpColor(colors[next], colors[current],lt));
 						next = current;
 						break;
@@ -118,6 +118,10 @@ public class ColorAnimator : MonoBehaviour {
 			}
 			yield return null;
 		}
+		if(isUnityLight)
+			light.color = to;
+		else
+			foreach (Material m in cachedMaterials) m.SetColor(shaderColorName,to);
 	}
 	
 	// autocoorect for having too few colors in the array (prepopulation)

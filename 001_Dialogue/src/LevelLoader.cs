@@ -155,6 +155,10 @@ public class LevelLoader : MonoBehaviour
 	// The loading is not asynchronous, because Juice Box does not support it
 	private IEnumerator DoLoad()
 	{
+		// Only one load at a time (a second fade-out would keep the lowered volume as the original)
+		if (loading)
+			yield break;
+		
 		// We are loading
 		loading = true;
 		

@@ -45,7 +45,7 @@ public class ParticleEffect : MonoBehaviour
 		{
 			if (x == null || x.name == "")
 			{
-				return 1;
+				return (y == null || y.name == "") ? 0 : 1;
 			}
 			
 			if (y == null || y.name == "")

@@ -16,16 +16,24 @@ public class ShowBanner : MonoBehaviour
 
 	
 	/// <summary>
-	/// Is called the first tiem in the lifetime - sets up the script - the signal etc.
+	/// Is called the first tiem in the lifetime - sets up the script
 	/// </summary>
 	private void Start()
 	{
-		// Listens for signals to wait for "GlatorianSelected" as the only signal for now
-		GameController.get.signalEvent += Signal;
-		
 		// Sets the visibility first time around based on a check
 		SetVisibility();
 	} // Start
+	
+	
+	
+	/// <summary>
+	/// Is called when this is enabled - adds the signal
+	/// </summary>
+	private void OnEnable()
+	{
+		// Listens for signals to wait for "GlatorianSelected" as the only signal for now
+		GameController.get.signalEvent += Signal;
+	} // OnEnable
 	
 	
 	

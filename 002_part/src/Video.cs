@@ -26,7 +26,6 @@ public class Video : MonoBehaviour {
 			video.Stop();
 			
 			audio.Stop();
-			AudioController.get.PlaySound(video.audioClip);
 		}
 
 	}

@@ -148,4 +148,32 @@ public class AudioEffectsTests
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, combined.triangles);
 		Assert.False(rocks.transform.Find("Rock 1").renderer.enabled);
 	}
+
+	[Fact]
+	public void AMovieIsHeardOnlyOnceItsPlayButtonIsPressed()
+	{
+		GameHost.Start("Video");
+		GameHost.Run(0.2f);
+		Assert.Null(Source(AudioController.get.gameObject, "IntroMovie"));
+		GameHost.Click("play");
+		Assert.True(GameObject.Find("Video").audio.isPlaying);
+	}
+
+	[Fact]
+	public void ABannerDisabledAndEnabledAgainStillShowsForANewlySelectedGlatorian()
+	{
+		PlayerProfileController.get.ClearProfiles();
+		PlayerProfileController.get.AddProfile(new PlayerProfile("Tester"));
+		PlayerProfileController.get.SetCurrentProfile("Tester");
+		PlayerProfileController.get.currentProfile.SetAvatar(GlatorianID.Malum);
+		GameHost.Start("ShowRoom");
+		GameHost.Run(0.2f);
+		GameObject banner = GameObject.Find("Banner Gresh");
+		Assert.False(banner.transform.Find("Cloth").renderer.enabled);
+		banner.active = false;
+		banner.active = true;
+		PlayerProfileController.get.currentProfile.SetAvatar(GlatorianID.Gresh);  // as a shield click does, with no window open
+		GameController.get.SendSignal("GlatorianSelected");
+		Assert.True(banner.transform.Find("Cloth").renderer.enabled);
+	}
 }

@@ -98,4 +98,19 @@ public class StartUpTests
 		Input.KeyUp("space");
 		Assert.Contains("== Level ProfileSelection ==", GameHost.Output);
 	}
+
+	[Fact]
+	public void ASecondKeyWhileTheSplashScreenLoadsLoadsOnceAndTheVolumeComesBack()
+	{
+		GameHost.Start("SplashScreen");
+		GameHost.Run(0.5f);
+		Input.KeyDown("space");
+		GameHost.Run(0.3f);
+		Input.KeyUp("space");
+		Input.KeyDown("a");
+		GameHost.Run(3f);
+		Input.KeyUp("a");
+		Assert.Single(GameHost.Output, l => l == "== Level ProfileSelection ==");
+		Assert.Equal(1f, AudioController.get.masterVolume);
+	}
 }
