@@ -20,7 +20,7 @@ public static class AutoReport {
 			wc.QueryString.Add("ScoutProject", "AutoReports");
 			wc.QueryString.Add("ScoutArea", "Misc");
 			wc.QueryString.Add("ForceNewBug", "0");
-			wc.DownloadData(PlayerPrefs.GetString("AutoReport_URL", "http://203.0.113.10/fogbugz/scoutSubmit.asp"));
+			wc.DownloadDataAsync(new System.Uri(PlayerPrefs.GetString("AutoReport_URL", "http://203.0.113.10/fogbugz/scoutSubmit.asp")));
 		}
 	}
 

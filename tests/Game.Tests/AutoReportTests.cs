@@ -16,12 +16,21 @@ public class AutoReportTests
 			PointAt(port);
 			AutoReport.SubmitBug("DatabaseStorageEngine: www is null", "Platform: OSXPlayer");
 			AutoReport.SubmitBug("no extra");
+			for (int i = 0; i < 100 && tracker.Reports.Count < 2; i++) System.Threading.Thread.Sleep(50);  // reports are sent in the background
 			Assert.Equal(2, tracker.Reports.Count);
-			Assert.Equal("DatabaseStorageEngine: www is null", tracker.Reports[0].description);
-			Assert.Equal("Platform: OSXPlayer", tracker.Reports[0].extra);
-			Assert.Equal("AutoReports", tracker.Reports[0].project);
-			Assert.Null(tracker.Reports[1].extra);
+			Tracker.Report report = tracker.Reports.Find(r => r.description == "DatabaseStorageEngine: www is null");
+			Assert.Equal("Platform: OSXPlayer", report.extra);
+			Assert.Equal("AutoReports", report.project);
+			Assert.Null(tracker.Reports.Find(r => r.description == "no extra").extra);
 		}
 		finally { tracker.Stop(); PlayerPrefs.DeleteKey("AutoReport_URL"); }
+	}
+
+	[Fact]
+	public void AReportToAnUnreachableTrackerDoesNotThrowIntoItsCaller()
+	{
+		PointAt(GameHost.FreePort());
+		try { AutoReport.SubmitBug("DatabaseStorageEngine: www is null"); }
+		finally { PlayerPrefs.DeleteKey("AutoReport_URL"); }
 	}
 }
