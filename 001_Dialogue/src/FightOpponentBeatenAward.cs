@@ -21,30 +21,30 @@ public class FightOpponentBeatenAward : Award {
 		get {
 			PlayerProfile currentProfile = PlayerProfileController.get.currentProfile;
 			
-			int glatorianID = 0;
+			int opponentIndex = 0;
 			// Turns the enum value into its position in declaration order, which is its column
 			// index. For example, the third value gives 2.
 			if( !anyOpponent ) {
 				foreach( GlatorianID id in Enum.GetValues(typeof(GlatorianID)) ) {
 					if( id == opponent ) break;
-					glatorianID++;
+					opponentIndex++;
 				}
 			}
 			
-			int fought1PerMonth = 0;
-			int fought7PerMonth = 0;
+			int totalWins = 0;
+			int mostWinsInOneCell = 0;
 			// Example: with counts 2 and 3 for the opponent in two rows, the sum is 5 and the
 			// maximum is 3.
 			for( int i = 0; i < currentProfile.fightOpponentDefeatedCount.GetLength(0); i++ ) {
 				for( int j = 0; j < currentProfile.fightOpponentDefeatedCount.GetLength(1); j++ ) {
-					if( anyOpponent || j == glatorianID ) {
-						fought1PerMonth += currentProfile.fightOpponentDefeatedCount[i, j];
-						fought7PerMonth = Mathf.Max(fought7PerMonth, currentProfile.fightOpponentDefeatedCount[i, j]);
+					if( anyOpponent || j == opponentIndex ) {
+						totalWins += currentProfile.fightOpponentDefeatedCount[i, j];
+						mostWinsInOneCell = Mathf.Max(mostWinsInOneCell, currentProfile.fightOpponentDefeatedCount[i, j]);
 					}
 				}
 			}
 			
-			return ((league == League.ALL_LEAGUES ? fought1PerMonth : fought7PerMonth) >= goal);
+			return ((league == League.ALL_LEAGUES ? totalWins : mostWinsInOneCell) >= goal);
 		}
 	}
 }

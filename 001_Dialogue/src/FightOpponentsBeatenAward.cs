@@ -15,24 +15,24 @@ public class FightOpponentsBeatenAward : Award {
 			bool beatenAll = true;
 			
 			foreach( GlatorianID opponent in opponents ) {
-				int glatorianID = 0;
+				int opponentIndex = 0;
 				foreach( GlatorianID id in Enum.GetValues(typeof(GlatorianID)) ) {
 					if( id == opponent ) break;
-					glatorianID++;
+					opponentIndex++;
 				}
 				
 				// Adds up every row of this opponent's column. The loop stops at the first
 				// opponent with a total of zero.
-				int fought7PerMonth = 0;
+				int timesDefeated = 0;
 				for( int i = 0; i < currentProfile.fightOpponentDefeatedCount.GetLength(0); i++ ) {
 					for( int j = 0; j < currentProfile.fightOpponentDefeatedCount.GetLength(1); j++ ) {
-						if( j == glatorianID ) {
-							fought7PerMonth += currentProfile.fightOpponentDefeatedCount[i, j];
+						if( j == opponentIndex ) {
+							timesDefeated += currentProfile.fightOpponentDefeatedCount[i, j];
 						}
 					}
 				}
 				
-				if( fought7PerMonth == 0 ) {
+				if( timesDefeated == 0 ) {
 					beatenAll = false;
 					break;
 				}

@@ -19,7 +19,7 @@ public class StatsAward : Award
 	{
 		get
 		{
-			bool unpacked = false;
+			bool goalsMet = false;
 			
 			foreach (GlatorianInfo gi in PlayerProfileController.get.currentProfile.avatars)
 			{
@@ -28,20 +28,20 @@ public class StatsAward : Award
 				switch (awardIf)
 				{
 				case Condition.ALL_GOALS_MET:
-					unpacked = stats.agility >= agilityGoal && stats.strength >= strengthGoal && stats.toughness >= toughnessGoal && stats.mind >= mindGoal;
+					goalsMet = stats.agility >= agilityGoal && stats.strength >= strengthGoal && stats.toughness >= toughnessGoal && stats.mind >= mindGoal;
 					break;
 				case Condition.ANY_GOAL_MET:
-					unpacked = stats.agility >= agilityGoal || stats.strength >= strengthGoal || stats.toughness >= toughnessGoal || stats.mind >= mindGoal;
+					goalsMet = stats.agility >= agilityGoal || stats.strength >= strengthGoal || stats.toughness >= toughnessGoal || stats.mind >= mindGoal;
 					break;
 				}
 				
-				if (unpacked)
+				if (goalsMet)
 				{
 					break;
 				}
 			}
 	
-			return unpacked;
+			return goalsMet;
 		}
 	}
 }

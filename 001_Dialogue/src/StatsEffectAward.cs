@@ -12,7 +12,7 @@ public class StatsEffectAward : Award
 	{
 		get
 		{
-			bool unpacked = false;
+			bool goalsMet = false;
 			
 			foreach (GlatorianInfo gi in PlayerProfileController.get.currentProfile.avatars)
 			{
@@ -22,15 +22,15 @@ public class StatsEffectAward : Award
 				float thornaxReduction = InfoController.get.CalcThornaxDamageReduction(gi.stats);
 				float thornaxDamage = InfoController.get.CalcThornaxDamage(gi.stats);
 				
-				unpacked = lightDamage >= lightDamageGoal && heavyDamage >= heavyDamageGoal && health >= healthGoal && thornaxReduction >= thornaxReductionGoal && thornaxDamage >= thornaxDamageGoal;
+				goalsMet = lightDamage >= lightDamageGoal && heavyDamage >= heavyDamageGoal && health >= healthGoal && thornaxReduction >= thornaxReductionGoal && thornaxDamage >= thornaxDamageGoal;
 				
-				if (unpacked)
+				if (goalsMet)
 				{
 					break;
 				}
 			}
 	
-			return unpacked;
+			return goalsMet;
 		}
 	}
 }
