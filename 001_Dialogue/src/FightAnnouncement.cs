@@ -62,7 +62,7 @@ public class FightAnnouncement : MonoBehaviour
 		whenToScale = Time.time + SHOW_BIG_DURATION;
 		whenToHide = whenToScale + SCALE_DURATION + SHOW_SMALL_DURATION;
 		
-		yield return new WaitForSeconds(2.0f + 0.25f);
+		yield return new WaitForSeconds(SHOW_BIG_DURATION + SCALE_DURATION + SHOW_SMALL_DURATION);
 		if (block != null && whenToHide < Time.time) {
 			GUIController.get.CloseBlock(block, FADE_DURATION);
 		}

@@ -758,7 +758,7 @@ public class FightController : MiniGame
                     attacked.LightImpact();
                     
                     attacker.fightStats.lightHits++;
-                    attacker.fightStats.mostHitDamage = Mathf.Max((lightDamage / (float)attacked.maxHealth), attacker.fightStats.mostHitDamage);
+                    attacker.fightStats.mostHitDamage = Mathf.Max((lightDamage / attacked.maxHealth), attacker.fightStats.mostHitDamage);
                     
                     CameraController.get.AddEffect(new ShakeCamera(lightShake.magnitude, lightShake.speed), lightShake.time);
                     
@@ -786,7 +786,7 @@ public class FightController : MiniGame
                 attacked.HeavyImpact();
                 
                 attacker.fightStats.heavyHits++;
-                attacker.fightStats.mostHitDamage = Mathf.Max((heavyDamage / (float)attacked.maxHealth), attacker.fightStats.mostHitDamage);
+                attacker.fightStats.mostHitDamage = Mathf.Max((heavyDamage / attacked.maxHealth), attacker.fightStats.mostHitDamage);
                 
                 CameraController.get.AddEffect(new ShakeCamera(violentShake.magnitude, violentShake.speed), violentShake.time);
                 
@@ -814,7 +814,7 @@ public class FightController : MiniGame
             attacked.ThornaxImpact();
             
             attacker.fightStats.thornaxHits++;
-            attacker.fightStats.mostHitDamage = Mathf.Max((thornaxDamage / (float)attacked.maxHealth), attacker.fightStats.mostHitDamage);
+            attacker.fightStats.mostHitDamage = Mathf.Max((thornaxDamage / attacked.maxHealth), attacker.fightStats.mostHitDamage);
             break;
         case AttackType.KICK:
         
@@ -835,7 +835,7 @@ public class FightController : MiniGame
                     attacked.KickImpact();
                     
                     attacker.fightStats.kickHits++;
-                    attacker.fightStats.mostHitDamage = Mathf.Max((kickDamage / (float)attacked.maxHealth), attacker.fightStats.mostHitDamage);
+                    attacker.fightStats.mostHitDamage = Mathf.Max((kickDamage / attacked.maxHealth), attacker.fightStats.mostHitDamage);
                     
                     CameraController.get.AddEffect(new ShakeCamera(violentShake.magnitude, violentShake.speed), violentShake.time);
                     
@@ -1136,7 +1136,7 @@ public class FightController : MiniGame
         // disallow glatorians to pass each other
         int layerMask = 1 << Globals.ArenaWallLayer;
         if (IsControlledByAI(current)) {
-            layerMask |= 1 << (Globals.ArenaWallAILayer & 31);
+            layerMask |= 1 << Globals.ArenaWallAILayer;
         }
         
         bool ret = !Physics.Raycast(current.position + Vector3.up, current.TransformDirection(direction), distance, layerMask);

@@ -64,7 +64,7 @@ public class FightFlow : MonoBehaviour
     }
 
     [ContextMenu("asd")]
-    void asd()
+    void ShowTwoPlayerEndScreen()
     {
         GUIController.get.ShowBlock(EndScreenTwoPlayers, true);
     }

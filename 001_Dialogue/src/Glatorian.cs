@@ -725,9 +725,7 @@ public class Glatorian : Agent {
 		float faultDistance = Mathf.Max(0, FightController.get.minDistanceBetweenGlatorians - FightController.get.distanceBetweenGlatorians);
 
 		if (faultDistance > 0) {
-			float animationLength = animationController.GetAnimationLength(animation);
-			
-			float movementTime = animationLength;
+			float movementTime = animationController.GetAnimationLength(animation);
 			
 			float speed = faultDistance / movementTime;
 
@@ -815,9 +813,7 @@ public class Glatorian : Agent {
 	private IEnumerator DoTaunt() {
 		BlendAnimation(tauntAnimation, blendTime, false);
 
-		float time = animationController.GetAnimationLength(tauntAnimation);
-
-		yield return new WaitForSeconds(time);
+		yield return new WaitForSeconds(animationController.GetAnimationLength(tauntAnimation));
 
 		Idle();
 	}

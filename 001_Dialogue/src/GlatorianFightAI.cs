@@ -464,8 +464,7 @@ public class GlatorianFightAI : MonoBehaviour
 
 	bool Dice(float chance_for_false)
 	{
-		bool ret = UnityEngine.Random.value > chance_for_false;
-		return ret;
+		return UnityEngine.Random.value > chance_for_false;
 	}
 	
 	AttackDistance GetAttackDistance(float distance)

@@ -68,14 +68,14 @@ public class PauseGameMenu : MonoBehaviour {
 					GUILayout.Space(10.0f);
 					GUILayout.BeginHorizontal();
 					GUILayout.FlexibleSpace();
-		            GUIContent exitContent;
+		            GUIContent continueContent;
 					// An empty texture name falls back to a text button showing Continue.
 					if(game.continueButtonTexture != "") {
-						exitContent = new GUIContent(AssetController.get.GetTexture2DByName(game.continueButtonTexture), Local.STR["Continue"]);						
+						continueContent = new GUIContent(AssetController.get.GetTexture2DByName(game.continueButtonTexture), Local.STR["Continue"]);						
 					} else {
-						exitContent = new GUIContent(Local.STR["Continue"], Local.STR["Continue"]);
+						continueContent = new GUIContent(Local.STR["Continue"], Local.STR["Continue"]);
 					}
-					if (GUIUtilities.Button(exitContent, Styles.get.iconButton)) {
+					if (GUIUtilities.Button(continueContent, Styles.get.iconButton)) {
 						TogglePause();
 					}
 					GUILayout.Space(20.0f);
