@@ -174,8 +174,7 @@ public class CameraArea : MonoBehaviour {
             float sizeY = 0;
 
             if(x.collider){
-                Bounds bX = x.collider.bounds;
-                sizeX = Utilities.Volume(bX.size);
+                sizeX = Utilities.Volume(x.collider.bounds.size);
             }
             if(y.collider){
                 sizeY = Utilities.Volume(y.collider.bounds.size);

@@ -331,8 +331,7 @@ public class CameraController : MonoBehaviour, IStorable
 
     private void ResetAspect()
     {
-        Rect r = new Rect(0, 0, 1, 1);
-        rect = r;
+        rect = new Rect(0, 0, 1, 1);
         closeCamera.ResetAspect();
         middleCamera.ResetAspect();
         farCamera.ResetAspect();
@@ -436,15 +435,13 @@ public class CameraController : MonoBehaviour, IStorable
                 {
                     float newWidth = Screen.height * (aspect);
                     float offset = (Screen.width - newWidth) / (Screen.width);
-                    Rect r = new Rect(offset / 2, 0, 1 - offset, 1);
-                    rect = r;
+                    rect = new Rect(offset / 2, 0, 1 - offset, 1);
                 }
                 else if (((Screen.width) / (Screen.height * 1f)) < (aspect - 0.001f)) //Narrower than 4:3
                 {
                     float newHeight = Screen.width / aspect;
                     float offset = (Screen.height - newHeight) / (Screen.height);
-                    Rect r = new Rect(0, offset / 2, 1, 1 - offset);
-                    rect = r;
+                    rect = new Rect(0, offset / 2, 1, 1 - offset);
                 }
 
                 break;
@@ -454,15 +451,13 @@ public class CameraController : MonoBehaviour, IStorable
                 {
                     float newWidth = Screen.height * (aspect);
                     float offset = (Screen.width - newWidth) / (Screen.width);
-                    Rect r = new Rect(offset / 2, 0, 1 - offset, 1);
-                    rect = r;
+                    rect = new Rect(offset / 2, 0, 1 - offset, 1);
                 }
                 else if (((Screen.width) / (Screen.height * 1f)) < (aspect - 0.001f)) //Narrower than 16:9
                 {
                     float newHeight = Screen.width / aspect;
                     float offset = (Screen.height - newHeight) / (Screen.height);
-                    Rect r = new Rect(0, offset / 2, 1, 1 - offset);
-                    rect = r;
+                    rect = new Rect(0, offset / 2, 1, 1 - offset);
                 }
 
                 break;
@@ -472,15 +467,13 @@ public class CameraController : MonoBehaviour, IStorable
                 {
                     float newWidth = Screen.height * (aspect);
                     float offset = (Screen.width - newWidth) / (Screen.width);
-                    Rect r = new Rect(offset / 2, 0, 1 - offset, 1);
-                    rect = r;
+                    rect = new Rect(offset / 2, 0, 1 - offset, 1);
                 }
                 else if (((Screen.width) / (Screen.height * 1f)) < (aspect - 0.001f)) //Narrower than 3:2
                 {
                     float newHeight = Screen.width / aspect;
                     float offset = (Screen.height - newHeight) / (Screen.height);
-                    Rect r = new Rect(0, offset / 2, 1, 1 - offset);
-                    rect = r;
+                    rect = new Rect(0, offset / 2, 1, 1 - offset);
                 }
 
                 break;
@@ -573,11 +566,7 @@ public class CameraController : MonoBehaviour, IStorable
     /// </summary>
     public void Preview(Vector3 position, Quaternion rotation, float fov)
     {
-        Vector3 p = position;
-        Quaternion r = rotation;
-        float f = fov;
-        Vector2 v = new Vector2(20, 20);
-        Preview(p, r, f, v, 200);
+        Preview(position, rotation, fov, new Vector2(20, 20), 200);
     }
 
     /// <summary>
@@ -596,8 +585,7 @@ public class CameraController : MonoBehaviour, IStorable
         transform.position = position;
         transform.rotation = rotation;
         fieldOfView = fov;
-        Rect r = new Rect(screenPosition.x / Screen.width, screenPosition.y / Screen.height, width / Screen.width, (width / aspect) / Screen.height);
-        rect = r;
+        rect = new Rect(screenPosition.x / Screen.width, screenPosition.y / Screen.height, width / Screen.width, (width / aspect) / Screen.height);
 
         //Render the camera
         farCamera.Render();
@@ -678,9 +666,7 @@ public class CameraController : MonoBehaviour, IStorable
 
     public void FadeOut(float fadeTime)
     {
-        float fadeIntensity = fadeTime;
-        Color fadeColor = new Color(0, 0, 0, 0);
-        FadeOut(fadeIntensity, fadeColor);
+        FadeOut(fadeTime, new Color(0, 0, 0, 0));
     }
 
     public void FadeOut(Color fadeColor)

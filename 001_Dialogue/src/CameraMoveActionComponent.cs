@@ -78,8 +78,7 @@ public class CameraMoveActionComponent : AgentActionComponent {
 		if (handle == null) {
 			GameObject go = new GameObject("Camera Handle");
 			go.transform.parent = this.transform;
-			CameraHandle handle = go.AddComponent(typeof(CameraHandle)) as CameraHandle;
-			this.handle = handle;
+			this.handle = go.AddComponent(typeof(CameraHandle)) as CameraHandle;
 			SnapToView();
 		} else {
 			Debug.Log("This action already has a handle. If you wish to create a new then delete the reference to the old");	

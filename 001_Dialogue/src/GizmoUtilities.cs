@@ -19,10 +19,9 @@ public static class GizmoUtilities {
 		DrawCube(bounds.center, bounds.size, optionals);
 	}
 	public static void DrawCube(Vector3 center, float size , params object[] optionals){
-		Vector3 pos = center;
 		Vector3 size_ = new Vector3(size, size, size);
 		
-		DrawCube(pos, size_, optionals);
+		DrawCube(center, size_, optionals);
 	}
 	public static void DrawCube(Vector3 center, Vector3 size, params object[] optionals){
 		SetupGizmo(center, optionals);
@@ -33,10 +32,9 @@ public static class GizmoUtilities {
 		DrawWireCube(bounds.center, bounds.size, optionals);
 	}
 	public static void DrawWireCube(Vector3 center, float size, params object[] optionals){
-		Vector3 pos = center;
 		Vector3 size_ = new Vector3(size, size, size);
 		
-		DrawWireCube(pos, size_, optionals);
+		DrawWireCube(center, size_, optionals);
 	}
 	public static void DrawWireCube(Vector3 center, Vector3 size, params object[] optionals){
 		SetupGizmo(center, optionals);
