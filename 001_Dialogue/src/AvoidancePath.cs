@@ -40,8 +40,6 @@ public class AvoidancePath : List<Vector2> {
 
     float l = 0;
 
-    Vector2 lineStart = center;
-
     Vector2 lineEnd = moveVector;
     lineEnd = center + new Vector2(-lineEnd.y, lineEnd.x);
 

@@ -178,7 +178,7 @@ public class GSPoint2DCompare : IComparer<GSPoint2D> {
   }
 
   public static bool is_equal(double v1, double v2) {
-    return is_equal(v1, v2, (double)0.000000000001);
+    return is_equal(v1, v2, 0.000000000001);
   }
 
   public static bool is_equal(double v1, double v2, double epsilon) {

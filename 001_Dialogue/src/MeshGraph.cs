@@ -79,15 +79,15 @@ public partial class MeshGraph<Node> : MonoBehaviour where Node : MeshNode, new(
 
 	Node FindClosestEdge(Vector3 point)
 	{
-		float closestEdge = float.MaxValue;
+		float closestSqrDistance = float.MaxValue;
 		Node closestNode = null;
 
 		foreach(MeshEdge meshEdge in edges)
 		{
 			float d = meshEdge.edge.SqrDistance(point);
-			if(d < closestEdge)
+			if(d < closestSqrDistance)
 			{
-				closestEdge = d;
+				closestSqrDistance = d;
 				closestNode = meshEdge.node;
 			}
 		}

@@ -95,9 +95,7 @@ public class MeshNode
 		float w2 = (t1 * t6 - t3 * t4) / (t2 * t4 - t1 * t5);
 		float w3 = 1 - w1 - w2;
 
-		Vector3 weights = new Vector3(w1, w2, w3);
-
-		return weights;
+		return new Vector3(w1, w2, w3);
 	}
 	
 	public Vector3 BaryCentricToPoint(Vector3 weights)

@@ -70,7 +70,7 @@ public class MoveActionComponent : AgentActionComponent
 	{
 		error = false;
 
-		if(agent.scene == 0)
+		if(agent.scene == Scene.None)
 		{
 			error = true;
 			if(verbose == true)
@@ -134,11 +134,7 @@ public class MoveActionComponent : AgentActionComponent
 
 	NavPath CalculatePath(Vector3 currentPosition, Agent agent)
 	{
-		NavPath result;
-
 		bool usePathfinding = ignorePathfinding == false && PathFinder.get != null;
-		result = usePathfinding == false ? new NavPath(currentPosition, target, true) : PathFinder.get.GetMesh(agent.scene).FindPath(currentPosition, target, agent.template.costFactors);
-
-		return result;
+		return usePathfinding == false ? new NavPath(currentPosition, target, true) : PathFinder.get.GetMesh(agent.scene).FindPath(currentPosition, target, agent.template.costFactors);
 	}
 }

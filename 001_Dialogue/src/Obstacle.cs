@@ -186,25 +186,25 @@ public class Obstacle {
 
         Vector2 pushDirection = pushBy != Vector2.zero ? pushBy / pushBy.magnitude : pushBy;
 
-        Vector2 punishingPos = obstacle.position + pushBy;
+        Vector2 pushedPosition = obstacle.position + pushBy;
             
         foreach (Obstacle o in obstacles) {
-          if (o != obstacle && !o.properties.pushable && o.IsPointInside(punishingPos)) {
-            punishingPos = o.GetEscapePoint(punishingPos, -pushDirection);
+          if (o != obstacle && !o.properties.pushable && o.IsPointInside(pushedPosition)) {
+            pushedPosition = o.GetEscapePoint(pushedPosition, -pushDirection);
             break;
           }
         }
         if (navMesh != null) {
-          if (navMesh.IsPointOutside(Utilities.Vector2ToVector3(punishingPos), ref obstacle.lastNavNode)) {
+          if (navMesh.IsPointOutside(Utilities.Vector2ToVector3(pushedPosition), ref obstacle.lastNavNode)) {
 
             if (!navMesh.IsPointOutside(Utilities.Vector2ToVector3(obstacle.position), ref obstacle.lastNavNode)) {
               bool foundIntersection = false;
               Line[] lines = obstacle.lastNavNode.GetLines();
               foreach(Line line in lines) {
                 Vector2 intersectionPoint;
-                foundIntersection = Line.LineIntersection(Utilities.Vector3ToVector2(line.start), Utilities.Vector3ToVector2(line.end), obstacle.position, punishingPos, out intersectionPoint);
+                foundIntersection = Line.LineIntersection(Utilities.Vector3ToVector2(line.start), Utilities.Vector3ToVector2(line.end), obstacle.position, pushedPosition, out intersectionPoint);
                 if (foundIntersection) {
-                  punishingPos = intersectionPoint;
+                  pushedPosition = intersectionPoint;
 
                   Vector2 moverAway = this.position - pushBy;
                   foreach (Obstacle o in obstacles) {
@@ -219,15 +219,15 @@ public class Obstacle {
                 }
               }
               if (!foundIntersection) {
-                punishingPos = obstacle.position;
+                pushedPosition = obstacle.position;
               }
             } else {
-              punishingPos = obstacle.position;
+              pushedPosition = obstacle.position;
             }
           }
         }
               
-        obstacle.position = punishingPos;
+        obstacle.position = pushedPosition;
       }
     }
   }

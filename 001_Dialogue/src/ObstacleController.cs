@@ -428,9 +428,9 @@ public class ObstacleController : MonoBehaviour
                             intersects = true;
                     }
 
-                    bool inMesh = o1.Value.IsOutsideWalkMesh();
+                    bool outsideWalkMesh = o1.Value.IsOutsideWalkMesh();
 
-                    o1.Value.DrawGizmo(intersects || inMesh);
+                    o1.Value.DrawGizmo(intersects || outsideWalkMesh);
                 }
             }
         }
@@ -554,38 +554,38 @@ public class Polygon : List<Vector2>
         if (nvert >= 3)
         {
 
-            bool b;
-            float testAngleCos = point.x, testAngleSin = point.y;
+            bool prevVertexRight;
+            float testX = point.x, testY = point.y;
 
             j = nvert - 1;
-            bool yj = this[j].y >= testAngleSin;
+            bool yj = this[j].y >= testY;
             i = 0;
             bool yi;
             c = false;
-            bool b1 = false;
+            bool firstCrossingFound = false;
             for (int k = nvert + 1; k > 1; k--)
             {
-                yi = this[i].y >= testAngleSin;
+                yi = this[i].y >= testY;
                 if (yj != yi)
                 {
-                    b = this[j].x >= testAngleCos;
-                    if (b == (this[i].x >= testAngleCos))
+                    prevVertexRight = this[j].x >= testX;
+                    if (prevVertexRight == (this[i].x >= testX))
                     {
-                        if (b)
+                        if (prevVertexRight)
                             c = !c;
                     }
                     else
                     {
                         // Computes the x where the edge crosses the horizontal line y = point.y
                         // and compares it with point.x.
-                        if ((this[i].x - (this[i].y - testAngleSin) * (this[j].x - this[i].x) / (this[j].y - this[i].y)) >= testAngleCos)
+                        if ((this[i].x - (this[i].y - testY) * (this[j].x - this[i].x) / (this[j].y - this[i].y)) >= testX)
                             c = !c;
                     }
                     // The scan stops after the second edge that spans point.y; a convex outline
                     // has at most two such edges.
-                    if (b1)
+                    if (firstCrossingFound)
                         break;
-                    b1 = true;
+                    firstCrossingFound = true;
                 }
                 yj = yi;
                 j = i;

@@ -36,7 +36,7 @@ public class PathFinder : MonoBehaviour {
 		
 		NavMesh n;
 		foreach (NavMesh navMesh in GetComponentsInChildren(typeof(NavMesh), true)) {
-			n = (NavMesh)navMesh;
+			n = navMesh;
 			n.gameObject.layer = Globals.IgnoreRaycastLayer;
 			if (!navMeshes.ContainsKey(n.scene.ToString())) {
 				n.Init();
@@ -57,7 +57,7 @@ public class PathFinder : MonoBehaviour {
 
 	public NavMesh GetMesh(string sceneName) {
 		if (navMeshes.ContainsKey(sceneName)) {
-			return (NavMesh) navMeshes[sceneName];
+			return navMeshes[sceneName];
 		} else {
 			Debug.LogError(string.Format("No walk mesh found for {0}\nAvailable scenes are:", sceneName));
 			foreach (KeyValuePair<string, NavMesh> _mesh in navMeshes) {
