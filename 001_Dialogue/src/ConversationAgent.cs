@@ -420,8 +420,8 @@ public class ConversationAgent : Agent
 		// Topics	
 		GUILayout.BeginArea(bottombar, blackBackground);
 			GUILayout.BeginHorizontal();
-				float arrowwidthY = iconButton.CalcSize(new GUIContent(AssetController.get.GetTexture2DByName("arrow_left"))).x;
-				float arrowWidth = 2*arrowwidthY + 20f;
+				float arrowButtonWidth = iconButton.CalcSize(new GUIContent(AssetController.get.GetTexture2DByName("arrow_left"))).x;
+				float arrowWidth = 2*arrowButtonWidth + 20f;
 						GUILayout.Space(5f);
 						if (GUIUtilities.VerticalCentered(GUIElementType.REPEAT_BUTTON, new GUIContent(AssetController.get.GetTexture2DByName("arrow_left")))) {
 							topicScroll.x -= topicScrollSpeed*Time.deltaTime;
@@ -452,10 +452,10 @@ public class ConversationAgent : Agent
 											}
 											GUI.enabled = true;
 											int numberOfLayers = topic.layers.Count - pendingLayer;
-											GUIContent ingo = new GUIContent (numberOfLayers <= 0 ? "" : numberOfLayers.ToString ());					
-											Vector2 newsize = GUIUtilities.SetWordWrap (GUI.skin.label, false).CalcSize (ingo);
+											GUIContent layerCountContent = new GUIContent (numberOfLayers <= 0 ? "" : numberOfLayers.ToString ());					
+											Vector2 newsize = GUIUtilities.SetWordWrap (GUI.skin.label, false).CalcSize (layerCountContent);
 
-											GUILayout.Label (ingo,GUIUtilities.SetPadding (
+											GUILayout.Label (layerCountContent,GUIUtilities.SetPadding (
 												GUIUtilities.SetWordWrap (GUI.skin.label, false),
 												new Vector4 (-newsize.x - 13, 0, size.y - newsize.y - 5, 0)));
 									GUILayout.EndHorizontal ();
@@ -486,15 +486,15 @@ public class ConversationAgent : Agent
 
 	protected List<Topic> GetAvailableTopics()
 	{
-		List<Topic> _usedTopics = new List<Topic>();
+		List<Topic> availableTopics = new List<Topic>();
 		foreach(Topic topic in this.conversation.topics.Values) {
 			if(topic.PredicateIsTrue(conversation) && topic.layers.Count > GetLayer(topic.id)) {
 				topic.timestamp = topic.timestamp == null ? DateTime.Now : topic.timestamp;
-				_usedTopics.Add(topic);
+				availableTopics.Add(topic);
 			}
 		}
-		_usedTopics.Sort(new Topic.TimestampComparer());
-		return _usedTopics;
+		availableTopics.Sort(new Topic.TimestampComparer());
+		return availableTopics;
 	}
 
 	protected void TopicPressed(Topic topic, Dialogue.Layer layer)

@@ -194,8 +194,8 @@ public class DebugMenu : MonoBehaviour
 	{
 		List<string> categories = new List<string>();
 		
-		string[] cStates = PlayerPrefs.GetString("DebugMenu_Categories", "").Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
-		foreach(string s in cStates)
+		string[] savedCategories = PlayerPrefs.GetString("DebugMenu_Categories", "").Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
+		foreach(string s in savedCategories)
 		{
 			categories.Add(s);
 		}

@@ -138,8 +138,7 @@ public static class GUIUtilities
 				fitHeight = texture.height;
 			} 
 		}
-		Rect fitRect = new Rect(0, 0, fitWidth, fitHeight);
-		return fitRect;
+		return new Rect(0, 0, fitWidth, fitHeight);
 	}
 	
 	// Returns a matrix that would transform the screenAreaRect to the fitted screen rect, i.e. make the given texture fit inside the 
@@ -317,7 +316,7 @@ public static class GUIUtilities
 		// The value is shown and parsed with the invariant culture, so the decimal separator is
 		// always a dot whatever the system locale.
 		string sValue = GUILayout.TextField(fValue.ToString(System.Globalization.CultureInfo.InvariantCulture), style, options);
-		float fValue2 = fValue;
+		float previousValue = fValue;
 		// If the text does not parse, such as "abc" or a lone "-", the previous value is returned,
 		// and the next frame shows that number again in place of the typed text.
 		if (!float.TryParse(
@@ -325,7 +324,7 @@ public static class GUIUtilities
 			System.Globalization.NumberStyles.AllowLeadingSign |
 			System.Globalization.NumberStyles.Float, 
 			System.Globalization.CultureInfo.InvariantCulture, 
-		out fValue)) fValue = fValue2;
+		out fValue)) fValue = previousValue;
 		return fValue;
 	}
 	
@@ -400,11 +399,11 @@ public static class GUIUtilities
 	/// </summary>
 	public static void DrawTooltip(string tooltip, GUIStyle style) {
 		if(tooltip != ""){
-			Vector2 mouse = Vector2.zero;
+			Vector2 cursorSize = Vector2.zero;
 			// The tooltip is offset by the cursor icon's size so it does not cover the cursor;
 			// with no controller or no icon the offset is zero.
 			if(MouseController.exist && MouseController.get.currentCursor.icon != null){
-				mouse = new Vector2(MouseController.get.currentCursor.icon.width, MouseController.get.currentCursor.icon.height);
+				cursorSize = new Vector2(MouseController.get.currentCursor.icon.width, MouseController.get.currentCursor.icon.height);
 			}
 			GUIContent content = new GUIContent(tooltip);
 			float width = Mathf.Min(260f, SetWordWrap(style, false).CalcSize(content).x);
@@ -412,20 +411,20 @@ public static class GUIUtilities
 			Vector3 mousePosition = Input.mousePosition;
 			// Input.mousePosition counts y from the bottom and GUI counts from the top, so y is
 			// flipped.
-			Vector2 intPosition = new Vector2(mousePosition.x, Screen.height - Input.mousePosition.y);
-			Vector3 position = intPosition;
+			Vector2 guiPosition = new Vector2(mousePosition.x, Screen.height - Input.mousePosition.y);
+			Vector3 position = guiPosition;
 			// Placements are tried in the order below-right, above-right, below-left, above-left,
 			// and nothing is drawn if none fits. Example: with the mouse at x 1900 on a 1920 wide
 			// screen, width 200 and a 32 pixel cursor, 1900+32+200 exceeds 1920, so the left-side
 			// placements are tried next.
-			if(position.x + mouse.x + width < Screen.width && position.y + mouse.y + height < Screen.height){
-				Rect rect = new Rect(position.x + mouse.x, position.y + mouse.y, width, height);
+			if(position.x + cursorSize.x + width < Screen.width && position.y + cursorSize.y + height < Screen.height){
+				Rect rect = new Rect(position.x + cursorSize.x, position.y + cursorSize.y, width, height);
 				GUI.Label(rect, content, style);
-			} else if(position.x + mouse.x + width < Screen.width && position.y - height > 0){
-				Rect rect = new Rect(position.x + mouse.x, position.y - height, width, height);
+			} else if(position.x + cursorSize.x + width < Screen.width && position.y - height > 0){
+				Rect rect = new Rect(position.x + cursorSize.x, position.y - height, width, height);
 				GUI.Label(rect, content, style);
-			} else if(position.x - width > 0 && position.y + mouse.y + height < Screen.height){
-				Rect rect = new Rect(position.x - width, position.y + mouse.y, width, height);
+			} else if(position.x - width > 0 && position.y + cursorSize.y + height < Screen.height){
+				Rect rect = new Rect(position.x - width, position.y + cursorSize.y, width, height);
 				GUI.Label(rect, content, style);
 			} else if(position.x - width > 0 && position.y - height > 0){
 				Rect rect = new Rect(position.x - width, position.y - height, width, height);
@@ -439,7 +438,7 @@ public static class GUIUtilities
 		// for several events; wheel up gives a positive axis, and 0.1 moves the scroll up by 10
 		// pixels.
 		if(Event.current.type == EventType.Repaint)
-			scroll.y -= Input.GetAxis("Mouse ScrollWheel") * 100;
+			scroll.y -= Input.GetAxis("Mouse ScrollWheel") * Globals.mouseScrollSpeed;
 	}
 	
 	// Uses this scripts utility methods to make some playful sounds while passing on the drawing work to the standard methods.
@@ -547,22 +546,19 @@ public static class GUIUtilities
 	public static Rect ClampToRatio(Rect original, float ratio) {
 		// Scales position and size by the same factor, e.g. ratio 2 turns (10,20,30,40) into
 		// (20,40,60,80).
-		Rect clamped = new Rect(original.xMin * ratio, original.yMin * ratio, original.width * ratio, original.height * ratio);
-		return clamped;
+		return new Rect(original.xMin * ratio, original.yMin * ratio, original.width * ratio, original.height * ratio);
 	}
 	
 	public static Rect ClampToWebPlayerRatio(Rect original) {
 		float ratio = GetClampedToWebPlayerRatio();
-		Rect clamped = new Rect(original.xMin * ratio, original.yMin * ratio, original.width * ratio, original.height * ratio);
-		return clamped;
+		return new Rect(original.xMin * ratio, original.yMin * ratio, original.width * ratio, original.height * ratio);
 	}
 	
 	public static float GetClampedToWebPlayerRatio() {
 		// Uses a 750×500 reference; the smaller ratio is chosen so a rect laid out for that size
 		// still fits on screen. Example: 1500×800 gives 2 and 1.6, so 1.6.
-		float widthRacio = CameraController.get.screenWidth / 750f;
-		float heightRacio = CameraController.get.screenHeight / 500f;
-		float ratio = (heightRacio < widthRacio) ? heightRacio : widthRacio;
-		return ratio;
+		float widthRacio = CameraController.get.screenWidth / Globals.webPlayerScreenWidth;
+		float heightRacio = CameraController.get.screenHeight / Globals.webPlayerScreenHeight;
+		return (heightRacio < widthRacio) ? heightRacio : widthRacio;
 	}
 }

@@ -23,10 +23,10 @@ public class HideUnlessLeague : MonoBehaviour
 	// Use this for initialization
 	private void Start() 
 	{
-		ChooseGlatorian  glatName = this.GetComponent(typeof(ChooseGlatorian)) as ChooseGlatorian;
-		if (glatName) 
+		ChooseGlatorian  chooseGlatorian = this.GetComponent(typeof(ChooseGlatorian)) as ChooseGlatorian;
+		if (chooseGlatorian) 
 		{
-			glatorianID  = glatName.glatorianID;
+			glatorianID  = chooseGlatorian.glatorianID;
 		}  // if
 		
 		

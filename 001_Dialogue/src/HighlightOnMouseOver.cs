@@ -39,9 +39,7 @@ public class HighlightOnMouseOver : MonoBehaviour
 			//Iterate through all materials in the dictonary
 			foreach (Material mat in materials.Keys)
 			{
-				Color fColor = new Color(highlightColor.r * modifier.x, highlightColor.g * modifier.y, highlightColor.b * modifier.z, highlightColor.a);
-				
-				mat.color = fColor;
+				mat.color = new Color(highlightColor.r * modifier.x, highlightColor.g * modifier.y, highlightColor.b * modifier.z, highlightColor.a);
 			}
 		}
 	}

@@ -99,7 +99,7 @@ public class LevelLoader : MonoBehaviour
 	{
 		// This will call the Load(string levelName) function, but will add a check
 		// when we are in the first scene (since we cannot load LevelLoader in that scene)
-		if((int)level == 0)
+		if(level == Scene.None)
 		{
 			// The first scene cannot be loaded this way, an error is logged instead
 			Load("");

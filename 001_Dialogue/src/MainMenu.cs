@@ -36,9 +36,9 @@ public class MainMenu : MonoBehaviour {
 		// Editor-only shortcut: a 200x25 button at the left end of the bottom edge. It loads the
 		// saved game with no completion callback, so the menu stays where it is.
 		if(Application.isEditor) {
-			Rect rightBottomCornerRect = new Rect(0.0f, r.height - 25.0f, 200.0f, 25.0f);
+			Rect bottomLeftCornerRect = new Rect(0.0f, r.height - 25.0f, 200.0f, 25.0f);
 		
-			if(GUIUtilities.Button(rightBottomCornerRect, "Force load auto-saved game", Styles.get.defaultButton)) {
+			if(GUIUtilities.Button(bottomLeftCornerRect, "Force load auto-saved game", Styles.get.defaultButton)) {
 				Storage.Execute(new StorageOperation.SimpleLoadGame(), null);
 			}
 		}

@@ -409,9 +409,8 @@ public class ShowRoom : MonoBehaviour
                         GUIContent label = new GUIContent("\n"+glatorians[i].id.ToString().ToUpper(), AssetController.get.GetTexture2DByName(glatorians[i].id.ToString()+"Shield"));
                         Rect buttonRect = GUILayoutUtility.GetRect(label, buttonStyle, GUILayout.Width(imageSize), GUILayout.Height(imageSize));
                         // Color button text based on state
-                        Rect screenRect = buttonRect;
                         Vector2 point = new Vector2(Input.mousePosition.x - screen.x, Screen.height - Input.mousePosition.y - screen.y);
-                        if (Utilities.RectContainsPoint(screenRect, point)) {
+                        if (Utilities.RectContainsPoint(buttonRect, point)) {
                             GUI.contentColor = hoverColor;
                         } else if (i == selectedOpponent) {
                             GUI.contentColor = selectedColor;
@@ -553,12 +552,12 @@ public class ShowRoom : MonoBehaviour
         GUIStyle nameStyle = new GUIStyle(GUI.skin.label);
         nameStyle.font = nameFont;
         Rect screen = CameraController.get.screenRect;
-        Rect style = new Rect(screen.width/2-400, screen.height/2-300, 800, 600);
-        Rect style_content = new Rect(25, 50, 775, 550);
-        GUI.BeginGroup(style);
-            Rect area = new Rect(0, 0, style.width, style.height);
+        Rect sheetRect = new Rect(screen.width/2-400, screen.height/2-300, 800, 600);
+        Rect sheetContentRect = new Rect(25, 50, 775, 550);
+        GUI.BeginGroup(sheetRect);
+            Rect area = new Rect(0, 0, sheetRect.width, sheetRect.height);
             GUI.DrawTexture(area, characterSheetBackground, ScaleMode.ScaleAndCrop, true);
-            GUI.BeginGroup(style_content);
+            GUI.BeginGroup(sheetContentRect);
                 // Headlines
                 GUI.DrawTexture(mainTitleRect, characterSheetLogo, ScaleMode.ScaleAndCrop, true);
 
@@ -773,15 +772,13 @@ public class ShowRoom : MonoBehaviour
             GUILayout.BeginHorizontal();
             GUILayout.Label(Local.STR["FightNr"]+":");
                 GUILayout.FlexibleSpace();
-            int fightsTotal = avatar.fightsTotal;
-                GUILayout.Label(fightsTotal.ToString());
+                GUILayout.Label(avatar.fightsTotal.ToString());
             GUILayout.EndHorizontal();
             GUILayout.FlexibleSpace();
             GUILayout.BeginHorizontal();
             GUILayout.Label(Local.STR["FightWon"]+":");
                 GUILayout.FlexibleSpace();
-            int fightsWon = avatar.fightsWon;
-                GUILayout.Label(fightsWon.ToString());
+                GUILayout.Label(avatar.fightsWon.ToString());
             GUILayout.EndHorizontal();
             GUILayout.FlexibleSpace();
             GUILayout.BeginHorizontal();
@@ -927,9 +924,8 @@ public class ShowRoom : MonoBehaviour
                         GUILayout.FlexibleSpace();
                     GUILayout.EndHorizontal();
                     if (GUI.enabled) {
-                        Rect screenRect = buttonRect;
                         Vector2 point = new Vector2(Input.mousePosition.x - screen.x, Screen.height - Input.mousePosition.y - screen.y);
-                        if (Utilities.RectContainsPoint(screenRect, point)) {
+                        if (Utilities.RectContainsPoint(buttonRect, point)) {
                             GUI.contentColor = hoverColor;
                         } else if (avatar.fightOpponent.league == league.leagueID && avatar.fightOpponent.position == position) {
                             GUI.contentColor = selectedColor;
@@ -1170,7 +1166,7 @@ public class ShowRoom : MonoBehaviour
         GUILayout.BeginHorizontal(pageStyle, GUILayout.Width(500), GUILayout.ExpandHeight(false));
             GUILayout.BeginVertical();
                 GUILayout.Label(Local.STR["QualityLevel"] + ":", headlineLabel);
-                    Options.shadow.qualityLevel = Mathf.RoundToInt(GUILayout.HorizontalSlider(Options.shadow.qualityLevel, 0, 5));
+                    Options.shadow.qualityLevel = Mathf.RoundToInt(GUILayout.HorizontalSlider(Options.shadow.qualityLevel, (int)QualityLevel.Fastest, (int)QualityLevel.Fantastic));
                 GUILayout.BeginHorizontal();
                     GUILayout.Label(Local.STR["Fastest"], GUILayout.ExpandWidth(true));
                     GUILayout.Label(Local.STR["Best"]);
@@ -1573,7 +1569,6 @@ public class ShowRoom : MonoBehaviour
         Rect backgroundRect = new Rect(screen.width/2 - keyboardTexture.width / 2, screen.height / 2 - keyboardTexture.height / 2, keyboardTexture.width, keyboardTexture.height);
         GUI.DrawTexture(backgroundRect, keyboardTexture, ScaleMode.ScaleAndCrop, true);
 
-        Rect leftSideRect = backgroundRect;
         Rect leftArea = new Rect(0, 0, backgroundRect.width / 2, backgroundRect.height);
         Rect rightArea = new Rect(backgroundRect.width / 2, 0, backgroundRect.width / 2, backgroundRect.height);
 
@@ -1583,7 +1578,7 @@ public class ShowRoom : MonoBehaviour
         headlineTextStyle.font = warnock32;
         textStyle.font = warnock20;
 
-        GUILayout.BeginArea(leftSideRect);
+        GUILayout.BeginArea(backgroundRect);
         GUILayout.BeginArea(leftArea);
 
         GUILayout.Space(30);
