@@ -27,11 +27,9 @@ public class AgentProp : MonoBehaviour
 
         if (!visible)
         {
-            Renderer r;
-            foreach (Renderer mesh in GetComponentsInChildren(typeof(Renderer)))
+            foreach (Renderer childRenderer in GetComponentsInChildren(typeof(Renderer)))
             {
-                r = mesh as Renderer;
-                r.enabled = false;
+                childRenderer.enabled = false;
             }
         }
     }

@@ -71,10 +71,10 @@ public class AgentTemplate : MonoBehaviour
 				{
 					foreach (MaterialInformation materialInformation in materialSet.renderers)
 					{
-						GameObject gameObject = Utilities.FindGameObjectByName(character.gameObject, materialInformation.rendererName);
-						if (gameObject)
+						GameObject rendererObject = Utilities.FindGameObjectByName(character.gameObject, materialInformation.rendererName);
+						if (rendererObject)
 						{
-							Renderer renderer = gameObject.GetComponent(typeof(Renderer)) as Renderer;
+							Renderer renderer = rendererObject.GetComponent(typeof(Renderer)) as Renderer;
 							if (renderer)
 							{
 								renderer.materials = materialInformation.materials;

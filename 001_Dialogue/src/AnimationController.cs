@@ -528,13 +528,13 @@ public class AnimationController : MonoBehaviour
     private void CleanUpAnimationArray() {
 
         List<AnimationState> waitingForRemoval = new List<AnimationState> ();
-        bool isEnabled = true;
+        bool isFirstState = true;
         foreach(AnimationState state in animation) {
             
-            if (!state.enabled && !isEnabled) {    
+            if (!state.enabled && !isFirstState) {    
                 waitingForRemoval.Add (state);
             }
-            isEnabled = false;
+            isFirstState = false;
             
         }
         foreach(AnimationState state in waitingForRemoval) {

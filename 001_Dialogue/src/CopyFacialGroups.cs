@@ -8,18 +8,18 @@ public class CopyFacialGroups : MonoBehaviour
     Transform leftEyeGroup;
     Transform rightEyeGroup;
     
-    Vector3 pos1;
-    Vector3 pos2;
-    Vector3 pos3;
-    Vector3 pos4;
-    Quaternion rot1;
-    Quaternion rot2;
-    Quaternion rot3;
-    Quaternion rot4;
-    Vector3 sca1;
-    Vector3 sca2;
-    Vector3 sca3;
-    Vector3 sca4;
+    Vector3 mouthPosition;
+    Vector3 facePosition;
+    Vector3 leftEyePosition;
+    Vector3 rightEyePosition;
+    Quaternion mouthRotation;
+    Quaternion faceRotation;
+    Quaternion leftEyeRotation;
+    Quaternion rightEyeRotation;
+    Vector3 mouthScale;
+    Vector3 faceScale;
+    Vector3 leftEyeScale;
+    Vector3 rightEyeScale;
     
     public void Init()
     {
@@ -50,38 +50,38 @@ public class CopyFacialGroups : MonoBehaviour
             Debug.LogError(transform.parent.gameObject.name + ": Could not find Face_R_EyeGroup", this);
         }
         
-        pos1 = mouthGroup.localPosition;
-        pos2 = faceGroup.localPosition;
-        pos3 = leftEyeGroup.localPosition;
-        pos4 = rightEyeGroup.localPosition;
+        mouthPosition = mouthGroup.localPosition;
+        facePosition = faceGroup.localPosition;
+        leftEyePosition = leftEyeGroup.localPosition;
+        rightEyePosition = rightEyeGroup.localPosition;
         
-        rot1 = mouthGroup.localRotation;
-        rot2 = faceGroup.localRotation;
-        rot3 = leftEyeGroup.localRotation;
-        rot4 = rightEyeGroup.localRotation;
+        mouthRotation = mouthGroup.localRotation;
+        faceRotation = faceGroup.localRotation;
+        leftEyeRotation = leftEyeGroup.localRotation;
+        rightEyeRotation = rightEyeGroup.localRotation;
 
-        sca1 = mouthGroup.localScale;
-        sca2 = faceGroup.localScale;
-        sca3 = leftEyeGroup.localScale;
-        sca4 = rightEyeGroup.localScale;
+        mouthScale = mouthGroup.localScale;
+        faceScale = faceGroup.localScale;
+        leftEyeScale = leftEyeGroup.localScale;
+        rightEyeScale = rightEyeGroup.localScale;
 
     }
 
     void LateUpdate()
     {
-        mouthGroup.localPosition = pos1;
-        faceGroup.localPosition = pos2;
-        leftEyeGroup.localPosition = pos3;
-        rightEyeGroup.localPosition = pos4;
+        mouthGroup.localPosition = mouthPosition;
+        faceGroup.localPosition = facePosition;
+        leftEyeGroup.localPosition = leftEyePosition;
+        rightEyeGroup.localPosition = rightEyePosition;
         
-        mouthGroup.localRotation = rot1;
-        faceGroup.localRotation = rot2;
-        leftEyeGroup.localRotation = rot3;
-        rightEyeGroup.localRotation = rot4;
+        mouthGroup.localRotation = mouthRotation;
+        faceGroup.localRotation = faceRotation;
+        leftEyeGroup.localRotation = leftEyeRotation;
+        rightEyeGroup.localRotation = rightEyeRotation;
 
-        mouthGroup.localScale = sca1;
-        faceGroup.localScale = sca2;
-        leftEyeGroup.localScale = sca3;
-        rightEyeGroup.localScale = sca4;
+        mouthGroup.localScale = mouthScale;
+        faceGroup.localScale = faceScale;
+        leftEyeGroup.localScale = leftEyeScale;
+        rightEyeGroup.localScale = rightEyeScale;
     }
 }

@@ -7,7 +7,6 @@ public class CutsceneAgent : Agent {
 			CameraController.get.cutscene = true;
 		}
 		
-		bool value = base.Execute ();
-		return value;
+		return base.Execute ();
 	}
 }

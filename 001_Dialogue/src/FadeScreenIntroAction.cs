@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 [AddComponentMenu("Intro/Screen Effects/Fade Screen")]
 public class FadeScreenIntroAction : IntroAction {
-	public FadeType fading = 0;
+	public FadeType fading = FadeType.FADE_OUT;
 	public Color color = Color.black;
 	override public IEnumerator Execute() {
 		switch (fading) {

@@ -9,18 +9,18 @@ public class FadeVolumeIntroAction : IntroAction {
 	public FadeType fading;
 	
 	override public IEnumerator Execute () {
-		float prev = Time.realtimeSinceStartup;
+		float fadeStartTime = Time.realtimeSinceStartup;
 		float target = (fading == FadeType.FADE_IN) ? 1f : 0f;
 		float start = ( (fading == FadeType.FADE_IN) ? 0f : 1f );
 
-		float timeFadeBegan;
+		float elapsed;
 		do {
-			timeFadeBegan = Time.realtimeSinceStartup - prev;
+			elapsed = Time.realtimeSinceStartup - fadeStartTime;
 
-			AudioListener.volume = Mathf.Lerp(start, target, timeFadeBegan / duration);
+			AudioListener.volume = Mathf.Lerp(start, target, elapsed / duration);
 
 			yield return 0;
-		} while (timeFadeBegan < duration);
+		} while (elapsed < duration);
 	}
 
 	override public void Stop() {

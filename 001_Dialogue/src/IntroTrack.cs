@@ -21,10 +21,10 @@ public class IntroTrack : Timeline, System.IComparable {
 	
 	int System.IComparable.CompareTo(object obj) {		//Checks if this IntroTrack is of higher priority than the other IntroTrack
 		int ret;
-		float ret2 = (int)priority - (int)(obj as IntroTrack).priority;
-		if(ret2 < 0.0f)
+		float priorityDifference = (int)priority - (int)(obj as IntroTrack).priority;
+		if(priorityDifference < 0.0f)
 			ret = 1;
-		else if(ret2 == 0.0f)
+		else if(priorityDifference == 0.0f)
 			ret = 0;
 		else
 			ret = -1;
@@ -116,8 +116,7 @@ public class IntroTrack : Timeline, System.IComparable {
 		float height = Mathf.Min(!fullscreen ? texture.height * scale : screen.height * scale, screen.height);
 		float x = (screen.width - width)/2;
 		float y = (screen.height - height)/2;
-		Rect posRect = new Rect(x, y, width, height);
-		return posRect;
+		return new Rect(x, y, width, height);
 	}
 	
 

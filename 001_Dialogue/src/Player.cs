@@ -99,8 +99,7 @@ public class Player : Agent {
 	
 	protected override void OnLevelWasLoaded (int level) {
 		try {
-			Scene scene = (Scene)Enum.Parse(typeof(Scene), Application.loadedLevelName);
-			this.scene = scene;
+			this.scene = (Scene)Enum.Parse(typeof(Scene), Application.loadedLevelName);
 		} catch {
 			UnityEngine.Debug.LogWarning(string.Format("{0} couldn't be matched to Scene type", Application.loadedLevelName));	
 		}

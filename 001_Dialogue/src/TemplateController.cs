@@ -30,7 +30,7 @@ public class TemplateController : MonoBehaviour {
 		
 		AgentTemplate agentTemplate;
 		foreach (AgentTemplate component in GetComponentsInChildren(typeof(AgentTemplate), true)) {
-			agentTemplate = (AgentTemplate) component;
+			agentTemplate = component;
 			if (agentTemplate.templateID != TemplateID.None) {
 				if (templates.ContainsKey(agentTemplate.templateID)) {
 					Debug.LogWarning(agentTemplate.templateID + " exists more than once in TemplateController!", this);
@@ -44,7 +44,7 @@ public class TemplateController : MonoBehaviour {
 		
 		RigInformation rig;
 		foreach (RigInformation r in GetComponents(typeof(RigInformation))) {
-			rig = (RigInformation) r;
+			rig = r;
 			if (rig.rigID != RigID.NONE) {
 				rigs.Add(rig.rigID, rig);
 			}
@@ -56,7 +56,7 @@ public class TemplateController : MonoBehaviour {
 			return defaultTemplate;
 		}
 		if (templates.ContainsKey(id) && templates[id] != null) {
-			return (AgentTemplate) templates[id];
+			return templates[id];
 		} else {
 			Debug.LogError("This templateID (" + id + ") isn't associated with an AgentTemplate", this);
 			return defaultTemplate;
@@ -68,7 +68,7 @@ public class TemplateController : MonoBehaviour {
 			return defaultRigInformation;
 		}
 		if (rigs.ContainsKey(id)) {
-			return (RigInformation) rigs[id];
+			return rigs[id];
 		} else {
 			Debug.LogError("This rigID (" + id + ") isn't associated with an RigInformation", this);
 			return defaultRigInformation;
@@ -85,7 +85,7 @@ public class TemplateController : MonoBehaviour {
 			}
 			MeshFilter child;
 			foreach(MeshFilter filter in agentTemplate.model.GetComponentsInChildren(typeof(MeshFilter), true)) {
-				child = (MeshFilter)filter;
+				child = filter;
 				if(child.sharedMesh == null) {
 					Debug.LogError(string.Format("[ID: {0}, model: {1}]: No mesh found in filter on {2}", template.Key, agentTemplate.model.name, child.name));
 					continue;

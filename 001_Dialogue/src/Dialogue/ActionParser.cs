@@ -687,9 +687,9 @@ public class Cmd_EMOTION_var : IScriptCommand
 
 	public	bool	Run (Conversation state)
 	{
-                string emotionename = state.variables[varName] as string;
-		if (emotionename != null)
-                    state.PlayEmotion(emotionename);
+                string emotionname = state.variables[varName] as string;
+		if (emotionname != null)
+                    state.PlayEmotion(emotionname);
 		else
 			Debug.LogWarning ("No emotion name stored in variable '" + varName + "'. Did you mean EMOTION $" + varName + " instead?");
 		return true;

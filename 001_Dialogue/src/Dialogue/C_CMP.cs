@@ -65,7 +65,7 @@ namespace Dialogue {
 				}
 				else {
 					//	if object types differ, fallback to string comparison.
-					val = ((String)val1.ToString()).CompareTo(val2.ToString());
+					val = val1.ToString().CompareTo(val2.ToString());
 				}
 			}
 			catch (ArgumentException) {
