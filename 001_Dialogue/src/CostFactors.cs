@@ -28,8 +28,7 @@ public class CostFactors {
 	}
 
 	public static implicit operator Vector4(CostFactors f) {
-		Vector4 v = new Vector4(f.red, f.green, f.blue, f.black);
-		return v;
+		return new Vector4(f.red, f.green, f.blue, f.black);
 	}
 	
 	public static implicit operator CostFactors(Vector4 v) {

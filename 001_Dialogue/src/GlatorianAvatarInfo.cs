@@ -312,9 +312,7 @@ public class GlatorianAvatarInfo : GlatorianInfo, IStorable
     {
         get
         {
-            Hashtable hash = base.storageDataDefaults;
-
-            return hash;
+            return base.storageDataDefaults;
         }
     }
 

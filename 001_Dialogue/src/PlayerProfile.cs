@@ -112,8 +112,7 @@ public class PlayerProfile : IStorable
         avatars = new GlatorianAvatarInfo[InfoController.get.glatorians.Length];
         for(int i = 0; i < avatars.Length; i++)
         {
-            GlatorianBaseInfo b = InfoController.get.glatorians[i];
-            avatars[i] = new GlatorianAvatarInfo(b.id);
+            avatars[i] = new GlatorianAvatarInfo(InfoController.get.glatorians[i].id);
         }
         fightOpponentDefeatedCount = new int[System.Enum.GetValues(typeof(GlatorianLeague.ID)).Length, System.Enum.GetValues(typeof(GlatorianID)).Length];
     }

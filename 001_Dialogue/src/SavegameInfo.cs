@@ -26,8 +26,7 @@ public class SavegameInfo : BasicSavegameInfo, IEquatable<SavegameInfo>, IStorab
     #region IStorable Members
     public override Hashtable storageData {
         get {
-            Hashtable data = base.storageData;
-            return data;
+            return base.storageData;
         }
         set {
             base.storageData = value;
@@ -38,8 +37,7 @@ public class SavegameInfo : BasicSavegameInfo, IEquatable<SavegameInfo>, IStorab
     {
         get
         {
-            Hashtable data = base.storageDataDefaults;
-            return data;
+            return base.storageDataDefaults;
         }
     }
     #endregion

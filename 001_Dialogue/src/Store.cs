@@ -604,32 +604,28 @@
 			//_____________________________________________
 			public Vector3 ParseVector3() {
 				ArrayList a = ParseArrayImpl();
-				Vector3 ret = new Vector3((float)a[0],(float)a[1],(float)a[2]);
-				return ret;
+				return new Vector3((float)a[0],(float)a[1],(float)a[2]);
 			}
 			
 			// Parse a vector4
 			//_____________________________________________
 			public Vector4 ParseVector4() {
 				ArrayList a = ParseArrayImpl();
-				Vector4 ret = new Vector4((float)a[0],(float)a[1],(float)a[2],(float)a[3]);
-				return ret;
+				return new Vector4((float)a[0],(float)a[1],(float)a[2],(float)a[3]);
 			}
 			
 			// Parse a quaternion
 			//_____________________________________________
 			public Quaternion ParseQuaternion() {
 				ArrayList a = ParseArrayImpl();
-				Quaternion ret = new Quaternion((float)a[0],(float)a[1],(float)a[2],(float)a[3]);
-				return ret;
+				return new Quaternion((float)a[0],(float)a[1],(float)a[2],(float)a[3]);
 			}
 			
 			// Parse a color
 			//_____________________________________________
 			public Color ParseColor() {
 				ArrayList a = ParseArrayImpl();
-				Color ret = new Color((float)a[0],(float)a[1],(float)a[2],(float)a[3]);
-				return ret;
+				return new Color((float)a[0],(float)a[1],(float)a[2],(float)a[3]);
 			}
 			
 			// Parse an array

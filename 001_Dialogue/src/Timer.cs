@@ -193,24 +193,24 @@ public class Timer : MonoBehaviour
 		
 		private int DoGetColumnWidth(Columns column, int widest, int indents, float totalTimerTime)
 		{
-			string tag = "";
+			string cellText = "";
 			switch(column)
 			{
 			case Columns.TIME:
-				tag = GetTime(indents, totalTimerTime);
+				cellText = GetTime(indents, totalTimerTime);
 				break;
 			case Columns.NAME:
-				tag = GetName(indents);
+				cellText = GetName(indents);
 				break;
 			case Columns.LINES:
-				tag = GetLines(0);
+				cellText = GetLines(0);
 				break;
 			case Columns.TAG:
-				tag = GetTag();
+				cellText = GetTag();
 				break;
 			}
 			
-			widest = Mathf.Max(widest, tag.Length);
+			widest = Mathf.Max(widest, cellText.Length);
 			foreach(DictionaryEntry child in children)
  			{
 				ProfilerTimer childTimer = (ProfilerTimer)child.Value;

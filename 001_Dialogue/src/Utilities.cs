@@ -313,9 +313,7 @@ public static class Utilities
     /// <param name="azimuth">The angle from 0 to 360 degrees counterclockwise of rotation around the y-axis</param>
     public static Vector3 SphericalToVector3( float distance, float zenith, float azimuth)
     {
-        Vector3 spherical = new Vector3( distance*Mathf.Sin( zenith )*Mathf.Sin( azimuth ), distance*Mathf.Cos( zenith ), distance*Mathf.Sin( zenith )*Mathf.Cos( azimuth ) );
-
-        return spherical;
+        return new Vector3( distance*Mathf.Sin( zenith )*Mathf.Sin( azimuth ), distance*Mathf.Cos( zenith ), distance*Mathf.Sin( zenith )*Mathf.Cos( azimuth ) );
     }
 
     #endregion
@@ -325,8 +323,7 @@ public static class Utilities
     /// </summary>
     public static Vector3 RadToVector3( float rad)
     {
-        Vector3 v = new Vector3( Mathf.Sin( rad ), 0, Mathf.Cos( rad ) );
-        return v;
+        return new Vector3( Mathf.Sin( rad ), 0, Mathf.Cos( rad ) );
     }
 
     /// <summary>
@@ -334,8 +331,7 @@ public static class Utilities
     /// </summary>
     public static Vector3 Vector2ToVector3( Vector2 vector2D )
     {
-        Vector3 vector3D = new Vector3( vector2D.x, 0, vector2D.y );
-        return vector3D;
+        return new Vector3( vector2D.x, 0, vector2D.y );
     }
 
     /// <summary>
@@ -343,8 +339,7 @@ public static class Utilities
     /// </summary>
     public static Vector2 Vector3ToVector2( Vector3 vector3D )
     {
-        Vector2 vector2D = new Vector2( vector3D.x, vector3D.z );
-        return vector2D;
+        return new Vector2( vector3D.x, vector3D.z );
     }
 
     /// <summary>
@@ -352,9 +347,7 @@ public static class Utilities
     /// </summary>
     public static Vector3 Lerp( Vector3 v1, Vector3 v2, float ratio )
     {
-        Vector3 v = new Vector3( Mathf.Lerp( v1.x, v2.x, ratio ), Mathf.Lerp( v1.y, v2.y, ratio ), Mathf.Lerp( v1.z, v2.z, ratio ) );
-
-        return v;
+        return new Vector3( Mathf.Lerp( v1.x, v2.x, ratio ), Mathf.Lerp( v1.y, v2.y, ratio ), Mathf.Lerp( v1.z, v2.z, ratio ) );
     }
 
     /// <summary>
@@ -398,9 +391,7 @@ public static class Utilities
         Vector3 v = point - lineStart;
         Vector3 w = lineEnd - lineStart;
 
-        float pos = Vector3.Dot( v, w ) / w.sqrMagnitude;
-
-        return pos;
+        return Vector3.Dot( v, w ) / w.sqrMagnitude;
     }
 
     /// <summary>
@@ -618,8 +609,7 @@ public static class Utilities
     /// </summary>
     public static Rect ModifyRect( Rect original, float x, float y, float width, float height )
     {
-        Rect r = new Rect( original.x + x, original.y + y, original.width + width, original.height + height );
-        return r;
+        return new Rect( original.x + x, original.y + y, original.width + width, original.height + height );
     }
 
     public static bool RectContainsPoint( Rect r, Vector2 p )
@@ -638,9 +628,7 @@ public static class Utilities
 
     public static Color VectorToColor( Vector4 v, bool alpha )
     {
-        Color c = new Color( v.x, v.y, v.z, alpha ? v.w : 1 );
-
-        return c;
+        return new Color( v.x, v.y, v.z, alpha ? v.w : 1 );
     }
 
     public static Color VectorToColor( Vector4 v )
