@@ -633,8 +633,7 @@ public partial class ProfileSelection : MonoBehaviour
     private bool EmailIsValid(string email)
     {
         string ePattern = @"^[a-z][a-z|0-9|]*([_][a-z|0-9]+)*([.][a-z|0-9]+([_][a-z|0-9]+)*)?@[a-z][a-z|0-9|]*\.([a-z][a-z|0-9]*(\.[a-z][a-z|0-9]*)?)$";
-        Match m = Regex.Match(email, ePattern, RegexOptions.IgnoreCase);
-        return m.Success;
+        return Regex.Match(email, ePattern, RegexOptions.IgnoreCase).Success;
     }
 
     /// <summary>
@@ -1057,20 +1056,20 @@ public partial class ProfileSelection : MonoBehaviour
     /// Moves the scroll position only when there are more items than visible rows and the item lies
     /// outside the visible range.
     /// </summary>
-    private Vector2 ScrollToItem(int itemIndex, string[] items, int itemCount, float itemHeight, Vector2 scrollPosition)
+    private Vector2 ScrollToItem(int itemIndex, string[] items, int visibleItemCount, float itemHeight, Vector2 scrollPosition)
     {
-        if (items.Length > itemCount)
+        if (items.Length > visibleItemCount)
         {
-            // Despite its name, firstViewedItem is the bottom visible row and lastViewedItem the
-            // top. With 4 rows of 30 and y 0: RoundToInt(121/30) - 1 = 3, and lastViewedItem is 0.
-            int firstViewedItem = Mathf.RoundToInt((scrollPosition.y + 1 + itemCount * itemHeight) / itemHeight) - 1;
-            int lastViewedItem = Mathf.Max(0, firstViewedItem - (itemCount - 1));
+            // lastViewedItem is the bottom visible row and firstViewedItem the top. With 4 rows of
+            // 30 and y 0: RoundToInt(121/30) - 1 = 3, and firstViewedItem is 0.
+            int lastViewedItem = Mathf.RoundToInt((scrollPosition.y + 1 + visibleItemCount * itemHeight) / itemHeight) - 1;
+            int firstViewedItem = Mathf.Max(0, lastViewedItem - (visibleItemCount - 1));
             
-            if (firstViewedItem < itemIndex || lastViewedItem > itemIndex)
+            if (lastViewedItem < itemIndex || firstViewedItem > itemIndex)
             {
                 // Scrolls so the item becomes the bottom visible row: for item 5 with four rows of
                 // 30, y becomes (5 - 3) * 30 = 60.
-                scrollPosition.y = (itemIndex - (itemCount - 1)) * itemHeight;
+                scrollPosition.y = (itemIndex - (visibleItemCount - 1)) * itemHeight;
             }
         }
 
